@@ -1,0 +1,12 @@
+namespace UI.Controllers
+{
+    /// <summary>
+    /// Has no members besides a parameterless constructor.
+    /// </summary>
+    public class MultiplayerMenuController
+    {
+        public MultiplayerMenuController()
+        {
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using Enums;
+using JetBrains.Annotations;
+using Models;
+using UI;
+using UI.Managers;
+using UI.View;
+using UnityEngine;
+using Zenject;
+using Crossword;
+using UI.Levels;
+using UI.View.Popups;
+
+namespace UI.Controllers.Popups
+{
+    public class SelectLevelPopupController : IInitializable, ILateDisposable
+    {
+        [Inject] private PopupManager _popupManager;
+        [Inject] private CompletedLevelsCacheModel _completedLevelsCache;
+        [Inject] private PlayerProfile _playerProfile;
+        [Inject] private AppSceneManager _appSceneManager;
+        
+        private SelectLevelPopupView _selectLevelPopupView;
+
+        private List<UiLevel> _levelsList = new List<UiLevel>();
+
+        public void Initialize()
+        {
+            _levelsList.Clear();
+        }
+
+        /// <summary>
+        /// Handlers are added on each show and removed in the close handler, so one show is paired
+        /// with one close.
+        /// </summary>
+        public void ShowChapterPopup(ChapterModel chapter)
+        {
+            _selectLevelPopupView = _popupManager.GetView<SelectLevelPopupView>();
+
+            _selectLevelPopupView.LevelClickedEvent += SelectLevelPopupViewOnLevelClickedEvent;
+            _selectLevelPopupView.CloseEvent += SelectLevelPopupViewOnCloseEvent;
+
+            InitLevels(chapter);
+
+            _selectLevelPopupView.ShowPopup(true);
+        }
+
+        private void SelectLevelPopupViewOnCloseEvent()
+        {
+            _selectLevelPopupView.LevelClickedEvent -= SelectLevelPopupViewOnLevelClickedEvent;
+            _selectLevelPopupView.CloseEvent -= SelectLevelPopupViewOnCloseEvent;
+        }
+
+        private void SelectLevelPopupViewOnLevelClickedEvent(object sender, UiLevel e)
+        {
+            LoadLevel(e.LevelModel);
+        }
+
+        [UsedImplicitly]
+        private async void LoadLevel(LevelModel level)
+        {
+            // Levels beyond OpenedLevelIndex are locked, and clicks on them, or clicks with no
+            // level model, are ignored.
+            if (level == null || level.LevelIndex > _playerProfile.OpenedLevelIndex)
+                return;
+            _playerProfile.CurrentLevel = level.LevelIndex;
+            // The popup closes only after the game scene has finished loading.
+            await _appSceneManager.LoadScene(ProjectScenes.Game);
+            _selectLevelPopupView.Close();
+        }
+
+        /// <summary>
+        /// _levelsList is passed to the view as it stands; the loop adds nothing to it.
+        /// </summary>
+        private void InitLevels(ChapterModel chapter)
+        {
+            for (var i = 0; i < chapter.LevelsList.Count; i++)
+            {
+            }
+
+            _selectLevelPopupView.AddLevelsToView(_levelsList);
+        }
+
+        public void LateDispose()
+        {
+        }
+    }
+}
