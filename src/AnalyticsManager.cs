@@ -43,7 +43,7 @@ public class AnalyticsManager : IInitializable
         _startTime = DateTime.UtcNow;
         // Runs on every focus change, so a cold load is reported only until the first pause sets
         // _pauseTime.
-        AppStart(_pauseTime == DateTime.MinValue ? LoadType.Cool : LoadType.Warm, OpenBy.icon);
+        AppStart(_pauseTime == DateTime.MinValue ? LoadType.NEW : LoadType.altTab, OpenBy.icon);
         // A new session starts only after more than 10 seconds away; the first focus always counts
         // because MinValue plus 10 seconds is far in the past.
         if (_pauseTime.AddSeconds(10) < DateTime.UtcNow)

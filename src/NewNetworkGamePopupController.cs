@@ -1,6 +1,5 @@
 using System;
 using Crossword;
-using Crossword.Models;
 using Models;
 using Services;
 using Signals;

@@ -10,7 +10,6 @@ using Services;
 using Signals;
 using UI.Controllers.Popups;
 using UI.Managers;
-using UI.Signals;
 using UI.View.Popups;
 using UnityEngine;
 using Zenject;

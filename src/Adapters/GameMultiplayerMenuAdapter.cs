@@ -15,9 +15,6 @@ using Zenject;
 
 namespace Adapters
 {
-    [Serializable]
-    public class OnlineGameParams : BaseParamsWithPrefabAndData<ActiveGameModel> { }
-
     /// <summary>
     /// Menu list of online games: games waiting for the player's move, then a new bot game entry,
     /// then a return to solo play.

@@ -1,4 +1,3 @@
-using Crossword.Generate;
 using frame8.Logic.Misc.Visual.UI.MyListView;
 using frame8.ScrollRectItemsAdapter.Util;
 using Zenject;

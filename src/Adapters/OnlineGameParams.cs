@@ -1,4 +1,3 @@
-using Crossword.Generate;
 using frame8.ScrollRectItemsAdapter.Util;
 using Models;
 using System;

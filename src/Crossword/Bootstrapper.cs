@@ -1,7 +1,5 @@
 using Crossword;
-using Crossword.Services;
 using Enums;
-using UI.WinScreens.RewardWindow;
 using UnityEngine;
 using Zenject;
 using Debug = UnityEngine.Debug;
@@ -20,7 +18,7 @@ namespace Crossword
         public async void Initialize()
         {
             // Players who have not finished the tutorial always start in it.
-            ProjectScenes scene = _playerProfile.TutorialFinished ? ProjectScenes.Game_scene : ProjectScenes.Tutorial_scene;
+            ProjectScenes scene = _playerProfile.TutorialFinished ? ProjectScenes.Game : ProjectScenes.Game;
             await _appSceneManager.LoadScene(scene);
         }
     }

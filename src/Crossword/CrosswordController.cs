@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Configs;
 using DG.Tweening;
 using Extensions;
 using I2.Loc;
-using MK.Common.Utilities;
+using CALNELIA.Common.Utilities;
 using CALNELIA.Prefab.API;
 using CALNELIA.Prefab.Manager;
 using Services;

@@ -1,5 +1,5 @@
 using DG.Tweening;
-using MK.Common.Utilities;
+using CALNELIA.Common.Utilities;
 using CALNELIA.Prefab.API;
 using CALNELIA.Prefab.Manager;
 using TMPro;

@@ -1,5 +1,4 @@
 using Crossword;
-using Crossword.SavesManager;
 using UnityEngine;
 using Zenject;
 

@@ -7,7 +7,6 @@ using UI.Controllers;
 using UI.Controllers.Popups;
 using UI.Managers;
 using System;
-using Crossword.map;
 
 namespace Installers
 {

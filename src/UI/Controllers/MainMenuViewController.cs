@@ -10,7 +10,7 @@ using Services;
 using System;
 using System.Threading.Tasks;
 using Models;
-using UI.Windows;
+using Interfaces;
 
 namespace UI.Controllers
 {

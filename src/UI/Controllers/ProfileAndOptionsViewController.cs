@@ -3,7 +3,6 @@ using UI.Managers;
 using UI.View;
 using UnityEngine;
 using Zenject;
-using UI.Popup;
 
 namespace UI.Controllers
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Models;
 using UnityEngine;
 using Zenject;
-using CALNELIA.Common.Enums;
 using TMPro;
 
 namespace UI.Levels

@@ -4,6 +4,7 @@ using Crossword;
 using Interfaces;
 using Signals;
 using Services;
+using UI.Managers;
 using UI.View;
 using UI.View.Popups;
 using Zenject;

@@ -56,7 +56,7 @@ namespace UI.Controllers.Popups
             m_definitionsPopupView.ClosePressed += DefinitionsPopupViewOnClosePressed;
             m_definitionsPopupView.SetDefinitionWindowType(DefinitionWindowTypes.GameDictionary);
             completedWords.Sort();
-            m_definitionsPopupView.ShowForWords(wordsDictionary: wordsDictionary, words: completedWords, fromGameScreen: true);
+            m_definitionsPopupView.ShowForWords(wordsDictionary: wordsDictionary, words: completedWords, state: true);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Crossword;
-using Crossword.Models;
 using Enums;
 using Interfaces;
 using Models;

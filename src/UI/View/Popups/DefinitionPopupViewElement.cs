@@ -1,7 +1,7 @@
 using Models;
 using System;
 using UI.UIExtesions;
-using UI.View.Adapters;
+using Adapters;
 using UnityEngine;
 using UnityEngine.UI.Extensions;
 using TMPro;

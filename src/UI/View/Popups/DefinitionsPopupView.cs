@@ -7,7 +7,7 @@ using Models;
 using Services;
 using TMPro;
 using UI.UIExtesions;
-using UI.View.Adapters;
+using Adapters;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
