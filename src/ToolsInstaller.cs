@@ -62,6 +62,7 @@ public class ToolsInstaller : MonoInstaller
         Container.BindInterfacesAndSelfTo<ProgressModel>().AsSingle();
         Container.BindInterfacesAndSelfTo<CompletedLevelsCacheModel>().AsSingle();
         Container.BindInterfacesAndSelfTo<ServicesHolder>().AsSingle();
+        Container.BindInterfacesAndSelfTo<PoolMananger>().AsSingle();
         Container.BindInterfacesAndSelfTo<AppData>().AsSingle();
         Container.BindInterfacesAndSelfTo<DataManager>().AsSingle();
         Container.BindInterfacesAndSelfTo<MultiplayerManager>().AsSingle();

@@ -19,6 +19,7 @@ namespace Installers
             
             Container.BindFromSceneOrPrefab<ProfileView>();
             Container.BindFromSceneOrPrefab<ChaptersSceneView>();
+            Container.BindMemoryPool<ChapterView, ChapterView.Pool>().FromComponentInNewPrefab(Resources.Load<ChapterView>("Prefabs/UI/ChapterView"));
         }
     }
 }

@@ -20,6 +20,7 @@ namespace UI.Controllers.Popups
         [Inject] private CompletedLevelsCacheModel _completedLevelsCache;
         [Inject] private PlayerProfile _playerProfile;
         [Inject] private AppSceneManager _appSceneManager;
+        [Inject] private Services.PoolMananger _poolMananger;
         
         private SelectLevelPopupView _selectLevelPopupView;
 
@@ -50,6 +51,12 @@ namespace UI.Controllers.Popups
         {
             _selectLevelPopupView.LevelClickedEvent -= SelectLevelPopupViewOnLevelClickedEvent;
             _selectLevelPopupView.CloseEvent -= SelectLevelPopupViewOnCloseEvent;
+            foreach (var uiLevel in _levelsList)
+            {
+                uiLevel.Clear();
+                _poolMananger.DespawnLevel(uiLevel);
+            }
+            _levelsList.Clear();
         }
 
         private void SelectLevelPopupViewOnLevelClickedEvent(object sender, UiLevel e)
@@ -71,12 +78,16 @@ namespace UI.Controllers.Popups
         }
 
         /// <summary>
-        /// _levelsList is passed to the view as it stands; the loop adds nothing to it.
+        /// One UiLevel per level of the chapter; levels beyond OpenedLevelIndex show as locked.
         /// </summary>
         private void InitLevels(ChapterModel chapter)
         {
             for (var i = 0; i < chapter.LevelsList.Count; i++)
             {
+                var level = chapter.LevelsList[i];
+                var uiLevel = _poolMananger.SpawnLevel();
+                uiLevel.Init(level, level.LevelIndex, null, level.LevelIndex > _playerProfile.OpenedLevelIndex);
+                _levelsList.Add(uiLevel);
             }
 
             _selectLevelPopupView.AddLevelsToView(_levelsList);

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace Services
+{
+    public interface ICommand
+    {
+        Task Invoke();
+    }
+}

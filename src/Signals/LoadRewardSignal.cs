@@ -1,0 +1,6 @@
+namespace Signals
+{
+    public class LoadRewardSignal
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Models;
+
+namespace Signals
+{
+    public class NotificationPopupSignal
+    {
+        public ActiveGameModel gameModel;
+    }
+}

@@ -1,0 +1,9 @@
+using Models;
+
+namespace Signals
+{
+    public class OpenNotificationPopupSignal
+    {
+        public ActiveGameModel gameModel;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Signals
+{
+    public class ShowShopPopupSignal
+    {
+        public ScreenId sceneId;
+    }
+}

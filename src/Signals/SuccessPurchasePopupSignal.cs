@@ -1,0 +1,9 @@
+namespace Signals
+{
+    public class SuccessPurchasePopupSignal
+    {
+        public SuccesViewType Type;
+        public string OfferText1;
+        public string OfferText2;
+    }
+}
