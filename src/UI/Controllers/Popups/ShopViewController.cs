@@ -256,7 +256,7 @@ namespace UI.Controllers.Popups
 
         private void RestorePurchaseFailedResponse()
         {
-            _popupView.HidePreloader();
+            if (_popupView != null) _popupView.HidePreloader();
         }
 
         [UsedImplicitly]
