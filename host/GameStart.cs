@@ -46,6 +46,10 @@ namespace Host
                     Object.Destroy(root);
                 }
             }
+            // The project context goes last; the player writes PlayerPrefs as it shuts down, after
+            // the contexts' Dispose (AppData keeps its values there).
+            Object.Destroy(ProjectContext.Instance.gameObject);
+            PlayerPrefs.Save();
             Engine.Reset();
         }
     }

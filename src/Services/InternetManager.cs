@@ -5,7 +5,8 @@ using Zenject;
 namespace Services
 {
     /// <summary>
-    /// Watches the device's reachability and tells the game when the connection goes or comes back.
+    /// Watches the device's reachability and tells the game when the connection comes back; a lost
+    /// connection is told when an action checks it (CheckInternetConnection).
     /// </summary>
     public class InternetManager : MonoBehaviour
     {
@@ -28,8 +29,6 @@ namespace Services
             _isConnected = connected;
             if (connected)
                 _signalBus.Fire<YesInternetConnectionSignal>();
-            else
-                _signalBus.Fire<NoInternetConnectionSignal>();
         }
 
         /// <summary>

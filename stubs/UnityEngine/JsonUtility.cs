@@ -197,7 +197,7 @@ namespace UnityEngine
             {
                 return new JValue((string)value ?? "");
             }
-            if (type.IsEnum)
+            if (type.IsEnum || type == typeof(char))
             {
                 return new JValue(Convert.ToInt64(value));
             }

@@ -24,6 +24,13 @@ namespace Tests
         public string DataPath { get; }
         public GameServerStandIn Server { get; }
 
+        // The test host holds some pool threads; the plug-ins' background continuations (Firebase
+        // ContinueWith) need a free one, as on a device, or they wait for the pool to grow.
+        static TestGame()
+        {
+            System.Threading.ThreadPool.SetMinThreads(16, 16);
+        }
+
         private TestGame(string dataPath, GameServerStandIn server)
         {
             DataPath = dataPath;
@@ -85,6 +92,27 @@ namespace Tests
                 selector.OnDrag(Pointer(button));
             }
             selector.OnPointerUp(Pointer(path[path.Count - 1]));
+            Engine.RunFrames(3);
+        }
+
+        /// <summary>A serialized (private) field of a view, as the scene file would wire it.</summary>
+        public static T Field<T>(object view, string name)
+        {
+            for (Type t = view.GetType(); t != null; t = t.BaseType)
+            {
+                var field = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    return (T)field.GetValue(view);
+                }
+            }
+            throw new MissingFieldException(view.GetType().Name, name);
+        }
+
+        /// <summary>Taps the view's button held in the named field and runs a few frames.</summary>
+        public static void Click(object view, string buttonField)
+        {
+            Field<UnityEngine.UI.Button>(view, buttonField).onClick.Invoke();
             Engine.RunFrames(3);
         }
 

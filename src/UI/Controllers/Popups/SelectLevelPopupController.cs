@@ -86,7 +86,7 @@ namespace UI.Controllers.Popups
             {
                 var level = chapter.LevelsList[i];
                 var uiLevel = _poolMananger.SpawnLevel();
-                uiLevel.Init(level, level.LevelIndex, null, level.LevelIndex > _playerProfile.OpenedLevelIndex);
+                uiLevel.Init(level, level.LevelIndex, _completedLevelsCache.LoadLevelFromCache(level.LevelIndex), level.LevelIndex > _playerProfile.OpenedLevelIndex);
                 _levelsList.Add(uiLevel);
             }
 
