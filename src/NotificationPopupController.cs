@@ -37,9 +37,14 @@ public class NotificationPopupController : IInitializable
         _popup.ClickEvent += ClickNotification;
     }
 
-    private void ClickNotification()
+    private async void ClickNotification()
     {
-        _multiplayerManager.LoadOnlineGameCommand(_currentSignal.gameModel);
+        var model = _currentSignal.gameModel;
+        // Only a PvP board switches games in place; a solo level is left first, as the game
+        // screen's list does.
+        if (!_multiplayerManager.State)
+            await _appSceneManager.DestroyScene();
+        await _multiplayerManager.LoadOnlineGameCommand(model);
     }
 
     /// <summary>

@@ -1,82 +1,109 @@
-using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using System.Reflection;
 using Crossword;
-using Purchasing;
+using Facebook.Unity;
+using Firebase.Analytics;
 using UI.Managers;
 using UI.View;
 using UI.View.Popups;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests.Jobs
 {
     public class OfflinePauseAnalyticsTests
     {
-        private readonly ITestOutputHelper _out;
-        public OfflinePauseAnalyticsTests(ITestOutputHelper o) { _out = o; }
-
         [Fact]
-        public void Explore()
+        public void OfflineAnActionShowsTheNoInternetPopupAndViewAndBackOnlineTheViewClosesAndThePlayerSignsInAgain()
         {
-            var log = new System.Collections.Generic.List<string>();
-            Application.LogCallback cb = (c, s, t) => { lock (log) log.Add(c); };
             using var game = TestGame.Start();
-            Application.logMessageReceived += cb;
-            try {
-            var profile = game.Resolve<PlayerProfile>();
-            var pm = game.Resolve<PopupManager>();
-            Func<string> popups = () => string.Join(",", pm.Windows.Select(w => w.GetType().Name));
-            TestGame.Click(TestGame.Find<GameUIView>(), "_mainMenuButton");
-            game.RunUntil(() => TestGame.Find<MultiplayerMenuView>() != null);
-            Engine.RunFrames(10);
-            pm.CloseAll();
-            var mv = TestGame.Find<MultiplayerMenuView>();
-            _out.WriteLine("online at menu: view " + TestGame.Field<GameObject>(mv, "_noInternetView").activeSelf);
+            var popups = game.Resolve<PopupManager>();
+            var ui = TestGame.Find<GameUIView>();
+            var noInternetView = TestGame.Field<GameObject>(ui, "_noInternetView");
+            var log = new List<string>();
+            Application.LogCallback record = (text, stack, type) => { lock (log) log.Add(text); };
+            Application.logMessageReceived += record;
+
             Engine.InternetReachable = false;
             Engine.RunFrames(3);
-            _out.WriteLine("offline: popups " + popups() + " view " + TestGame.Field<GameObject>(mv, "_noInternetView").activeSelf);
-            TestGame.Click(TestGame.Find<ProfileView>(), "_shopButton");
+            Assert.False(noInternetView.activeSelf); // told only when an action checks
+            TestGame.Click(ui, "_showPvpViewButton");
+            Assert.IsType<NoInternetConnectionPopupView>(popups.GetCurrentPopupView);
+            Assert.True(noInternetView.activeSelf);
+            TestGame.Click(TestGame.Find<NoInternetConnectionPopupView>(), "_okButton");
+            Assert.False(popups.IsPopupOpened);
+
+            TestGame.Click(ui, "_shopButton");
             var shop = TestGame.Find<ShopPopupView>();
             TestGame.Click(shop.ItemViews[0], "m_buyButton");
-            _out.WriteLine("buy tap: popups " + popups() + " view " + TestGame.Field<GameObject>(mv, "_noInternetView").activeSelf + " preloader " + TestGame.Field<GameObject>(shop, "m_preloader").activeSelf);
-            TestGame.Click(TestGame.Find<NoInternetConnectionPopupView>(), "_okButton");
-            _out.WriteLine("ok: popups " + popups());
-            lock (log) log.Add("---- going online");
+            Assert.IsType<NoInternetConnectionPopupView>(popups.GetCurrentPopupView);
+            Assert.False(TestGame.Field<GameObject>(shop, "m_preloader").activeSelf);
+            lock (log) Assert.DoesNotContain(log, l => l.StartsWith("Billing: purchase"));
+
+            lock (log) log.Clear();
             Engine.InternetReachable = true;
-            game.RunUntil(() => { lock (log) return log.Any(l => l.StartsWith("Game list update")); });
-            Engine.RunFrames(5);
-            _out.WriteLine("online: popups " + popups() + " view " + TestGame.Field<GameObject>(mv, "_noInternetView").activeSelf);
-            } finally { Application.logMessageReceived -= cb; lock (log) foreach (var l in log) _out.WriteLine("  | " + l); }
+            Assert.True(game.RunUntil(() => { lock (log) return log.Any(l => l.StartsWith("User signed in")) && log.Contains("Models.OnlineGamesResponseModel"); }));
+            Assert.False(noInternetView.activeSelf);
+            Application.logMessageReceived -= record;
         }
 
         [Fact]
-        public void ExploreDuel()
+        public void PauseSavesTheProgressAndAStopAndRestartFindsWhatWasPlayedWithTheSessionCounted()
         {
             using var game = TestGame.Start();
-            var pm = game.Resolve<PopupManager>();
-            var mm = game.Resolve<MultiplayerManager>();
-            TestGame.Click(TestGame.Find<GameUIView>(), "_mainMenuButton");
-            Assert.True(OnlineDuelTests.Until(() => TestGame.Find<MainScreenView>() != null));
-            Engine.RunFrames(5);
-            pm.CloseAll();
-            TestGame.Click(TestGame.Find<MainScreenView>(), "_playWithBotButton");
-            TestGame.Click(TestGame.Find<NewNetworkGamePopupView>(), "_randomPlayerButton");
-            Assert.True(OnlineDuelTests.Until(() => mm.GetCurrentOnlineGame() != null && mm.GetCurrentOnlineGame().IsPlayerTurn && TestGame.Find<Crossword.Selector.SelectorController>() != null));
-            Engine.RunFrames(30);
-            var level = game.Resolve<PlayerProfile>().CurrentOnlineLevel;
-            string w = level.Words.First(x => !x.IsBonus).Word;
-            Engine.InternetReachable = false;
-            game.Swipe(w);
-            _out.WriteLine("offline swipe " + w + ": popups " + string.Join(",", pm.Windows.Select(x => x.GetType().Name)) + " turn " + mm.GetCurrentOnlineGame().IsPlayerTurn + " pending " + (mm.GetCurrentOnlineGame().PendingRequest != null) + " opened " + string.Join(",", mm.GetCurrentOnlineGame().OpenedWords));
-            Engine.InternetReachable = true;
-            OnlineDuelTests.Until(() => false, 1.5);
-            _out.WriteLine("online: turn " + mm.GetCurrentOnlineGame().IsPlayerTurn + " opened " + string.Join(",", mm.GetCurrentOnlineGame().OpenedWords) + " score " + mm.GetCurrentOnlineGame().PlayerScore);
-            game.Swipe(w);
-            OnlineDuelTests.Until(() => false, 1.5);
-            _out.WriteLine("online swipe: opened " + string.Join(",", mm.GetCurrentOnlineGame()?.OpenedWords ?? new System.Collections.Generic.List<string>()) + " score " + mm.GetCurrentOnlineGame()?.PlayerScore);
+            var profile = game.Resolve<PlayerProfile>();
+            int sessions = profile.SessionCount;
+            game.Swipe("eat");
+            System.Threading.Thread.Sleep(1100); // first-week play time counts wall-clock seconds
+
+            Engine.SendApplicationPause(true);
+            string saved = new string(File.ReadAllText(Path.Combine(game.DataPath, "progress.json")).Select(c => (char)(c ^ 777)).ToArray());
+            Assert.Contains("\"eat\"", saved);
+
+            game.Restart();
+            profile = game.Resolve<PlayerProfile>();
+            Assert.Contains("eat", profile.CurrentLevelProgress.CollectedWords);
+            Assert.Equal(sessions + 1, profile.SessionCount);
+            Assert.True(profile.SecondOnFirstWeek >= 1);
+            Assert.Contains("\"m_lastLevel\"", File.ReadAllText(Path.Combine(game.DataPath, "playerprefs.json")));
         }
+
+        [Fact]
+        public void ALevelStartAShuffleAndAPurchaseTapReachFacebookAndFirebaseWithTheirParameters()
+        {
+            using var game = TestGame.Start();
+            int fb = FB.Calls.Count, firebase = FirebaseAnalytics.LoggedEvents.Count;
+            TestGame.Click(TestGame.Find<GameUIView>(), "_mainMenuButton");
+            Assert.True(game.RunUntil(() => TestGame.Find<CurrentProgressView>() != null));
+            TestGame.Click(TestGame.Find<CurrentProgressView>(), "_startLevelButton");
+            Assert.True(game.RunUntil(() => TestGame.Find<GameUIView>() != null));
+            Engine.RunFrames(10);
+            TestGame.Click(TestGame.Find<GameUIView>(), "_shuffleButton");
+            TestGame.Click(TestGame.Find<GameUIView>(), "_shopButton");
+            TestGame.Click(TestGame.Find<ShopPopupView>().ItemViews[3], "m_buyButton");
+
+            var expected = new Dictionary<string, string>
+            {
+                ["pve_level_start"] = "level_id=1, screen_id=game_screen",
+                ["shuffle_used"] = "id=1",
+                ["purchase_tapped"] = "item_id=coins_100, screen_id=game_screen",
+            };
+            foreach (var e in expected)
+            {
+                lock (FirebaseAnalytics.LoggedEvents)
+                {
+                    Assert.Contains(FirebaseAnalytics.LoggedEvents.Skip(firebase), x => x.Name == e.Key && Join(x.Parameters) == e.Value);
+                }
+                lock (FB.Calls)
+                {
+                    Assert.Contains(FB.Calls.Skip(fb), x => x.Method == "LogAppEvent" && (string)x.Args[0] == e.Key &&
+                        Join(((Dictionary<string, object>)x.Args[2]).ToDictionary(p => p.Key, p => p.Value.ToString())) == e.Value);
+                }
+            }
+        }
+
+        private static string Join(Dictionary<string, string> parameters) =>
+            string.Join(", ", parameters.OrderBy(p => p.Key).Select(p => p.Key + "=" + p.Value));
     }
 }

@@ -1,24 +1,32 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
 using Crossword;
 using Enums;
+using Firebase.Messaging;
 using Models;
+using Newtonsoft.Json.Linq;
+using TMPro;
 using UI.Managers;
 using UI.View;
+using UI.View.Popups;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests.Jobs
 {
     public class OnlineDuelTests
     {
-        private readonly ITestOutputHelper _out;
-        public OnlineDuelTests(ITestOutputHelper o) { _out = o; }
+        private static readonly HttpClient Http = new HttpClient();
 
+        /// <summary>Runs frames until the condition holds; server answers and pushes take wall-clock time.</summary>
         internal static bool Until(Func<bool> condition, double seconds = 15)
         {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
+            var clock = Stopwatch.StartNew();
             while (!condition())
             {
                 if (clock.Elapsed.TotalSeconds > seconds)
@@ -26,52 +34,155 @@ namespace Tests.Jobs
                     return false;
                 }
                 Engine.Frame();
-                System.Threading.Thread.Sleep(1);
+                Thread.Sleep(1);
             }
             return true;
         }
 
-        [Fact]
-        public void Scratch()
+        /// <summary>A request of another device (or of the test) straight to the server stand-in.</summary>
+        internal static JToken Post(TestGame game, string path, object body)
         {
-            using var game = TestGame.Start();
-            var profile = game.Resolve<PlayerProfile>();
-            _out.WriteLine("uid=" + profile.UserId);
+            var content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
+            return JToken.Parse(Http.PostAsync(game.Server.BaseUrl + path, content).Result.Content.ReadAsStringAsync().Result);
+        }
+
+        internal static string Text(object view, string field) => TestGame.Field<TMP_Text>(view, field).text;
+
+        internal static ICrosswordController Board() => UnityEngine.SceneManagement.SceneManager.GetSceneByBuildIndex((int)ProjectScenes.Game)
+            .GetRootGameObjects().Select(o => o.GetComponent<Zenject.SceneContext>()).FirstOrDefault(c => c != null)?.Container.Resolve<ICrosswordController>();
+
+        internal static void ToMenu(TestGame game)
+        {
             TestGame.Click(TestGame.Find<GameUIView>(), "_mainMenuButton");
             Assert.True(Until(() => game.Resolve<AppSceneManager>().GetCurrentSceneType() == ProjectScenes.Menu && TestGame.Find<MainScreenView>() != null));
             Engine.RunFrames(5);
             game.Resolve<PopupManager>().CloseAll();
+        }
+
+        /// <summary>Menu, "play online", "random player": the duel with the bot opens on the Game scene.</summary>
+        private static ActiveGameModel StartBotDuel(TestGame game)
+        {
+            // The tutorial's bot invite is the first game (the client sends it only if signed in
+            // by its first Tick), so the duel always gets the server's second crossword.
+            Assert.True(Until(() => !string.IsNullOrEmpty(game.Resolve<PlayerProfile>().UserId)));
+            Post(game, "tutorial-finished", new { uuid = game.Resolve<PlayerProfile>().UserId });
+            ToMenu(game);
             TestGame.Click(TestGame.Find<MainScreenView>(), "_playWithBotButton");
-            var popup = TestGame.Find<NewNetworkGamePopupView>();
-            _out.WriteLine("popup=" + popup);
-            TestGame.Click(popup, "_randomPlayerButton");
-            bool searchSeen = false;
-            Assert.True(Until(() => (searchSeen |= TestGame.Find<SearchPopupView>() != null) && game.Resolve<MultiplayerManager>().GetCurrentOnlineGame() != null && game.Resolve<AppSceneManager>().GetCurrentSceneType() == ProjectScenes.Game && TestGame.Find<Crossword.Selector.SelectorController>() != null));
+            TestGame.Click(TestGame.Find<NewNetworkGamePopupView>(), "_randomPlayerButton");
+            Assert.True(Until(() => Board() is MultiplayerCrosswordController && TestGame.Find<SearchPopupView>() == null));
+            Engine.RunFrames(10);
+            return game.Resolve<MultiplayerManager>().GetCurrentOnlineGame();
+        }
+
+        private static JToken Status(TestGame game, string gameId) =>
+            Post(game, "game-status", new { uuid = game.Resolve<PlayerProfile>().UserId, guid = gameId });
+
+        private static int OpenCells() => TestGame.Find<CrosswordView>().GetComponentsInChildren<Letter>().Count(l => l.IsOpened);
+
+        private static int CellsOf(TestGame game, IEnumerable<string> words) => game.Resolve<PlayerProfile>().CurrentOnlineLevel.Words
+            .Where(w => !w.IsBonus && words.Contains(w.Word)).SelectMany(w => w.Positions).Distinct().Count();
+
+        /// <summary>On each of the player's turns swipes the open grid word that pick chooses, until the game ends.</summary>
+        private static void PlayToTheEnd(TestGame game, string gameId, Func<IEnumerable<WordInfo>, WordInfo> pick)
+        {
+            var level = game.Resolve<PlayerProfile>().CurrentOnlineLevel;
+            while (true)
+            {
+                Assert.True(Until(() => TestGame.Find<LevelLosePopupView>() != null
+                    || game.Resolve<MultiplayerManager>().GetCurrentOnlineGame()?.IsPlayerTurn == true));
+                if (TestGame.Find<LevelLosePopupView>() != null)
+                {
+                    return;
+                }
+                var open = Status(game, gameId)["answeredWords"].Select(w => (string)w).ToList();
+                game.Swipe(pick(level.Words.Where(w => !w.IsBonus && !open.Contains(w.Word))).Word);
+            }
+        }
+
+        [Fact]
+        public void SignedInPlayerPlaysADuelWithTheBotToTheEndAndAsksForARematch()
+        {
+            using var game = TestGame.Start();
+            var profile = game.Resolve<PlayerProfile>();
+            var duel = StartBotDuel(game);
+            Assert.StartsWith("user-", profile.UserId);
+            JToken status = Status(game, duel.GameId);
+            Assert.Equal("Bot", (string)status["rivalNick"]);
+            Assert.Equal((int)status["wordCount"], profile.CurrentOnlineLevel.Words.Count(w => !w.IsBonus));
+
+            // The first open word each turn: the bot gets the longer words and wins.
+            PlayToTheEnd(game, duel.GameId, words => words.First());
+            status = Status(game, duel.GameId);
+            var popup = TestGame.Find<LevelLosePopupView>();
+            Assert.Equal($"{status["yourScore"]} : {status["rivalScore"]}", Text(popup, "_scoringText"));
+            Assert.Equal("You lost", Text(popup, "_titleText"));
+            Assert.Equal((1, 0), (profile.PvpBotGames, profile.PvpWinCount));
+            Assert.DoesNotContain(game.Resolve<MultiplayerManager>().ActiveGames, g => g.GameId == duel.GameId);
+            Assert.True(Until(() => !Post(game, "games-list", new { uuid = profile.UserId }).Any(g => (string)g["gameId"] == duel.GameId)));
+
+            TestGame.Click(popup, "_rematchButton");
+            Assert.True(Until(() => game.Resolve<MultiplayerManager>().GetCurrentOnlineGame()?.GameId is string id && id != duel.GameId));
+            Assert.True(Board() is MultiplayerCrosswordController);
+            Assert.Equal("Bot", game.Resolve<MultiplayerManager>().GetCurrentOnlineGame().OtherPlayerName);
+        }
+
+        [Fact]
+        public void ARightWordScoresAndOpensItsCellsAWrongOneDoesNothingAndTheBotsWordComesByPush()
+        {
+            using var game = TestGame.Start();
+            game.Server.BotReplyDelay = TimeSpan.FromSeconds(2);
+            var duel = StartBotDuel(game);
+            var coins = game.Resolve<PlayerProfile>().CurrentOnlineLevel.Words.First(w => w.IsPayment);
+
+            game.Swipe(new string(coins.Word.Reverse().ToArray()));
             Engine.RunFrames(30);
-            var mm = game.Resolve<MultiplayerManager>();
-            _out.WriteLine("game " + mm.GetCurrentOnlineGame().GameId + " turn " + mm.GetCurrentOnlineGame().IsPlayerTurn + " search seen " + searchSeen + " now " + (TestGame.Find<SearchPopupView>() != null));
-            var level = profile.CurrentOnlineLevel;
-            _out.WriteLine("words " + string.Join(",", level.Words.Select(x => x.Word + (x.IsBonus ? "*" : "") + (x.IsPayment ? "$" : ""))));
-            for (int i = 0; i < 6 && !mm.GetCurrentOnlineGame().IsFinished; i++)
-            {
-                Until(() => mm.GetCurrentOnlineGame() == null || mm.GetCurrentOnlineGame().IsPlayerTurn);
-                if (mm.GetCurrentOnlineGame() == null) break;
-                Engine.RunFrames(10);
-                string w = level.Words.First(x => !x.IsBonus && !mm.GetCurrentOnlineGame().OpenedWords.Contains(x.Word)).Word;
-                game.Swipe(w);
-                Engine.RunFrames(10);
-                var g = mm.GetCurrentOnlineGame();
-                _out.WriteLine(w + ": " + (g == null ? "null" : g.PlayerScore + ":" + g.OtherPlayerScore + " " + g.State + " turn " + g.IsPlayerTurn + " words " + string.Join(",", g.OpenedWords)));
-                if (g == null) break;
-            }
-            Until(() => TestGame.Find<UI.View.Popups.LevelLosePopupView>() != null);
-            var lose = TestGame.Find<UI.View.Popups.LevelLosePopupView>();
-            _out.WriteLine("lose popup " + lose);
-            if (lose != null)
-            {
-                _out.WriteLine(TestGame.Field<TMPro.TextMeshProUGUI>(lose, "_titleText").text + " / " + TestGame.Field<TMPro.TextMeshProUGUI>(lose, "_scoringText").text);
-            }
-            _out.WriteLine($"bot games {profile.PvpBotGames} wins {profile.PvpWinCount} online {profile.OnlineVictories} list {mm.ActiveGames.Count}");
+            Assert.Equal(0, (int)Status(game, duel.GameId)["yourScore"]);
+            Assert.True(game.Resolve<MultiplayerManager>().GetCurrentOnlineGame().IsPlayerTurn);
+            Assert.Equal(0, OpenCells());
+
+            game.Swipe(coins.Word);
+            Assert.True(Until(() => Text(TestGame.Find<GameUIView>(), "_playerScoreText") == (2 * coins.Word.Length).ToString()));
+            Assert.Equal(coins.Positions.Length, OpenCells());
+            Assert.False(game.Resolve<MultiplayerManager>().GetCurrentOnlineGame().IsPlayerTurn);
+
+            Assert.True(Until(() => game.Resolve<MultiplayerManager>().GetCurrentOnlineGame().IsPlayerTurn));
+            var words = Status(game, duel.GameId)["answeredWords"].Select(w => (string)w).ToList();
+            Assert.Equal(2, words.Count);
+            Assert.Equal(CellsOf(game, words), OpenCells());
+            Assert.Equal(Status(game, duel.GameId)["rivalScore"].ToString(), Text(TestGame.Find<GameUIView>(), "_otherPlayerScoreText"));
+        }
+
+        [Fact]
+        public void APushWithAnOlderStepTimeIsIgnored()
+        {
+            using var game = TestGame.Start();
+            var duel = StartBotDuel(game);
+            var stale = (JObject)Status(game, duel.GameId);
+            stale["lastStepTime"] = (double)stale["lastStepTime"] - 10;
+            stale["yourScore"] = 99;
+            stale["needToStep"] = false;
+            FirebaseMessaging.Deliver(FirebaseMessaging.CurrentToken, new Dictionary<string, string> { { "status", stale.ToString() } });
+            Engine.RunFrames(10);
+            var current = game.Resolve<MultiplayerManager>().ActiveGames.Single(g => g.GameId == duel.GameId);
+            Assert.Equal((0, true), (current.PlayerScore, current.IsPlayerTurn));
+            Assert.Equal("0", Text(TestGame.Find<GameUIView>(), "_playerScoreText"));
+        }
+
+        [Fact]
+        public void AWonDuelEndsWithTheWinTitleCountsTheVictoryAndOffersNoRematch()
+        {
+            using var game = TestGame.Start();
+            var profile = game.Resolve<PlayerProfile>();
+            var duel = StartBotDuel(game);
+
+            // The best-paying word each turn (the coins word counts double): the player wins.
+            PlayToTheEnd(game, duel.GameId, words => words.OrderByDescending(w => w.Word.Length * (w.IsPayment ? 2 : 1)).First());
+            var popup = TestGame.Find<LevelLosePopupView>();
+            Assert.Equal(("Well done!", "You won the duel!"), (Text(popup, "_titleText"), Text(popup, "_descriptionText")));
+            Assert.False(TestGame.Field<UnityEngine.UI.Button>(popup, "_rematchButton").gameObject.activeSelf);
+            Assert.Equal((1, 1), (profile.PvpBotGames, profile.PvpWinCount));
+            Assert.True(Until(() => profile.OnlineVictories == 1));
+            Assert.Equal("FINISHED", (string)Status(game, duel.GameId)["gameState"]);
         }
     }
 }

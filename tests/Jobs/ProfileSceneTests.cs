@@ -45,6 +45,7 @@ namespace Tests.Jobs
             Assert.True(State(view, "_musicToggle"));
             Assert.False(State(view, "_soundToggle"));
 
+            NameInput(view).text = "Zed";
             NameInput(view).onEndEdit.Invoke("Zed");
             foreach (string toggle in new[] { "_musicToggle", "_soundToggle", "_vibrationToggle", "_notificationToggle" })
             {
@@ -111,9 +112,9 @@ namespace Tests.Jobs
             Assert.True(TestGame.Field<GameObject>(dictionary, "_searchObject").activeSelf);
             Assert.Equal("Car,Cat,Dog,Scar", rows());
 
-            input.onValueChanged.Invoke("Ca");
+            input.text = "Ca";
             Assert.Equal("Car,Cat", rows());
-            input.onValueChanged.Invoke("");
+            input.text = "";
             Assert.Equal("Car,Cat,Dog,Scar", rows());
         }
     }
