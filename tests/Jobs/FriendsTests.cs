@@ -1,99 +1,129 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using Adapters;
-using frame8.Logic.Misc.Other.Extensions;
 using Crossword;
-using Enums;
 using Firebase.DynamicLinks;
-using Models;
+using frame8.Logic.Misc.Other.Extensions;
+using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 using Newtonsoft.Json.Linq;
 using TMPro;
-using UI.Managers;
 using UI.View;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
+using static Tests.Jobs.OnlineDuelTests;
 
 namespace Tests.Jobs
 {
     public class FriendsTests
     {
-        private readonly ITestOutputHelper _out;
-        public FriendsTests(ITestOutputHelper o) { _out = o; }
-
-        private static readonly HttpClient Http = new HttpClient();
-
-        /// <summary>A request of another device to the server stand-in.</summary>
-        internal static JToken Post(TestGame game, string path, object body)
-        {
-            var content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
-            var response = Http.PostAsync(game.Server.BaseUrl + path, content).Result;
-            return JToken.Parse(response.Content.ReadAsStringAsync().Result);
-        }
-
-        internal static ICrosswordController Ctrl() => UnityEngine.SceneManagement.SceneManager.GetSceneByBuildIndex((int)ProjectScenes.Game).GetRootGameObjects()
-            .Select(o => o.GetComponent<Zenject.SceneContext>()).FirstOrDefault(c => c != null)?.Container.Resolve<ICrosswordController>();
+        /// <summary>Another device signs in to the server.</summary>
+        private static string Friend(TestGame game) => (string)Post(game, "auth-user", new { deviceId = "friend-device", utcOffset = "00:00" })["uuid"];
 
         private static List<Transform> Rows(MonoBehaviour adapter)
         {
-            Transform content = TestGame.Field<frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter.BaseParams>(adapter, "_Params").content;
+            Transform content = TestGame.Field<BaseParams>(adapter, "_Params").content;
             return Enumerable.Range(0, content.childCount).Select(content.GetChild).ToList();
         }
 
-        private static string Row(Transform r)
+        /// <summary>A row as the player reads it: rival's name and the button's label.</summary>
+        private static string Row(Transform row)
         {
-            r.GetComponentAtPath("Bg/Group/PlayersLabel", out TextMeshProUGUI name);
-            r.GetComponentAtPath("Button/Text", out TextMeshProUGUI button);
+            row.GetComponentAtPath("Bg/Group/PlayersLabel", out TextMeshProUGUI name);
+            row.GetComponentAtPath("Button/Text", out TextMeshProUGUI button);
             return name.text + "|" + button.text;
         }
 
+        private static JToken MyGames(TestGame game) => Post(game, "games-list", new { uuid = game.Resolve<PlayerProfile>().UserId });
+
         [Fact]
-        public void Scratch()
+        public void ADeepLinkStartsAGameWithItsPlayerAndAFriendsInviteShowsABannerThatOpensAndAcceptsIt()
         {
-            using var game = TestGame.Start();
+            using var game = StartOnline();
             var profile = game.Resolve<PlayerProfile>();
-            var mm = game.Resolve<MultiplayerManager>();
-            Assert.True(OnlineDuelTests.Until(() => !string.IsNullOrEmpty(profile.UserId) && mm.ActiveGames.Count == 1));
-            string friend = (string)Post(game, "auth-user", new { deviceId = "friend-device", utcOffset = "00:00" })["uuid"];
-            _out.WriteLine("me " + profile.UserId + " friend " + friend + " link " + profile.ShortLink);
+            string friend = Friend(game);
             DynamicLinks.Open("https://google.com?InviteId=" + friend);
-            Assert.True(OnlineDuelTests.Until(() => mm.ActiveGames.Count == 2));
-            _out.WriteLine("friend list " + Post(game, "games-list", new { uuid = friend }).ToString(Newtonsoft.Json.Formatting.None));
-            Post(game, "create-game", new { uuid = friend, inviteId = profile.UserId });
-            Assert.True(OnlineDuelTests.Until(() => mm.ActiveGames.Count == 3));
-            foreach (var g in mm.ActiveGames) _out.WriteLine($"game {g.GameId} {g.OtherPlayerName} turn {g.IsPlayerTurn} {g.MessageType} {g.Timestamp}");
+            Assert.True(Until(() => Post(game, "games-list", new { uuid = friend }).Any(g => (string)g["rivalNick"] == profile.Name)));
 
-            TestGame.Click(TestGame.Find<GameUIView>(), "_mainMenuButton");
-            Assert.True(OnlineDuelTests.Until(() => game.Resolve<AppSceneManager>().GetCurrentSceneType() == ProjectScenes.Menu && TestGame.Find<MultiplayerMenuView>() != null));
-            Engine.RunFrames(5);
-            game.Resolve<PopupManager>().CloseAll();
-            var menuList = TestGame.Field<MultiplayerMenuAdapter>(TestGame.Find<MultiplayerMenuView>(), "_gamesAdapter");
-            foreach (var r in Rows(menuList)) _out.WriteLine("child " + r.name + " " + r.childCount);
-            _out.WriteLine("menu rows: " + string.Join(", ", Rows(menuList).Select(Row)));
+            // The banner of the tutorial's bot invite shows first; the friend's waits until it hides.
+            var banner = Find<NotificationPopupView>();
+            string invite = (string)Post(game, "create-game", new { uuid = friend, inviteId = profile.UserId })["uuid"];
+            Assert.True(Until(() => banner.IsOpen && Text(banner, "_titleText") == "Player2 made a move"));
 
-            int calls = AndroidJavaObject.Calls.Count;
-            TestGame.Click(TestGame.Find<MultiplayerMenuView>(), "_shareButton");
-            OnlineDuelTests.Until(() => AndroidJavaObject.Calls.Count > calls, 5);
-            _out.WriteLine("share calls: " + string.Join("; ", AndroidJavaObject.Calls.Skip(calls).Select(c => c.ClassName + "." + c.Method + "(" + string.Join(",", c.Args) + ")")) + " link " + profile.ShortLink);
-
-            // tap bot invite row (second)
-            Rows(menuList)[1].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.True(OnlineDuelTests.Until(() => Ctrl() is MultiplayerCrosswordController && TestGame.Find<GameUIView>() != null));
-            Engine.RunFrames(10);
-            _out.WriteLine("current " + mm.GetCurrentOnlineGame()?.GameId);
-            var ui = TestGame.Find<GameUIView>();
-            _out.WriteLine("count " + TestGame.Field<TextMeshProUGUI>(ui, "_pvpActiveGamesCountText").text + " badge " + TestGame.Field<GameObject>(ui, "_pvpActiveGamesBadge").activeSelf);
-            TestGame.Click(ui, "_showPvpViewButton");
-            var gameList = TestGame.Field<GameMultiplayerMenuAdapter>(ui, "_gamesAdapter");
-            _out.WriteLine("game rows: " + string.Join(", ", Rows(gameList).Select(Row)) + " active " + gameList.gameObject.activeInHierarchy);
-            Rows(gameList)[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.True(OnlineDuelTests.Until(() => mm.GetCurrentOnlineGame()?.GameId != "game-1"));
-            Engine.RunFrames(30);
-            _out.WriteLine("current " + mm.GetCurrentOnlineGame()?.GameId + " ctrl " + Ctrl());
-            _out.WriteLine("my list " + Post(game, "games-list", new { uuid = profile.UserId }).ToString(Newtonsoft.Json.Formatting.None));
+            TestGame.Click(banner, "_bannerButton");
+            Assert.True(Until(() => Board() is MultiplayerCrosswordController && game.Resolve<MultiplayerManager>().GetCurrentOnlineGame().GameId == invite));
+            Assert.True(Until(() => MyGames(game).Any(g => (string)g["gameId"] == invite && (string)g["msgType"] == "")));
         }
+
+        [Fact]
+        public void ListsShowOwnTurnsFirstNewestFirstWithTheWaitingCountAndOpenTheTappedGame()
+        {
+            using var game = StartOnline();
+            var mm = game.Resolve<MultiplayerManager>();
+            string friend = Friend(game);
+            DynamicLinks.Open("https://google.com?InviteId=" + friend);
+            Assert.True(Until(() => mm.ActiveGames.Count == 2));
+            Post(game, "create-game", new { uuid = friend, inviteId = game.Resolve<PlayerProfile>().UserId });
+            Assert.True(Until(() => mm.ActiveGames.Count == 3));
+
+            ToMenu(game);
+            var menuRows = Rows(TestGame.Field<MultiplayerMenuAdapter>(Find<MultiplayerMenuView>(), "_gamesAdapter"));
+            Assert.Equal(new[] { "Player2|Accept", "Bot|Accept", "Player2|View" }, menuRows.Select(Row));
+            menuRows[1].GetComponent<Button>().onClick.Invoke();
+            Assert.True(Until(() => Board() is MultiplayerCrosswordController && Find<GameUIView>() != null));
+            Engine.RunFrames(5);
+
+            var ui = Find<GameUIView>();
+            Assert.Equal("Bot", mm.GetCurrentOnlineGame().OtherPlayerName);
+            Assert.Equal("2", Text(ui, "_pvpActiveGamesCountText"));
+            TestGame.Click(ui, "_showPvpViewButton");
+            var gameRows = Rows(TestGame.Field<GameMultiplayerMenuAdapter>(ui, "_gamesAdapter"));
+            Assert.Equal(new[] { "Player2|Accept", "|New game", "|Level 1" }, gameRows.Select(Row));
+            gameRows[0].GetComponent<Button>().onClick.Invoke();
+            Assert.True(Until(() => Text(ui, "_otherPlayerNameText") == "Player2"));
+            Assert.True(Board() is MultiplayerCrosswordController);
+        }
+
+        [Fact]
+        public void SharingHandsTheStoredLinkWithThePlayersIdToTheShareBridgeAndTheFriendsPopupCanBeSkipped()
+        {
+            using var game = StartOnline();
+            var profile = game.Resolve<PlayerProfile>();
+            var log = new List<string>();
+            Application.logMessageReceived += (message, stack, type) => log.Add(message);
+            ToMenu(game);
+            int calls = AndroidJavaObject.Calls.Count;
+            void Share() => TestGame.Click(Find<MultiplayerMenuView>(), "_shareButton");
+            List<string> Shared() => AndroidJavaObject.Calls.Skip(calls).Where(c => c.Method == "share").Select(c => (string)c.Args[2]).ToList();
+
+            Share();
+            Share();
+            Assert.True(Until(() => Shared().Count == 2));
+            string link = profile.ShortLink;
+            Assert.Equal(new[] { link, link }, Shared());
+            // Opened here, the link brings the player's own id, which starts no game.
+            DynamicLinks.Open(link);
+            Assert.True(Until(() => log.Contains($"try start new game with id {profile.UserId} & {profile.UserId}")));
+            Assert.Single(MyGames(game));
+
+            profile.ShortLink = "https://invite-links.example/stored";
+            Share();
+            Assert.True(Until(() => Shared().Count == 3));
+            Assert.Equal(profile.ShortLink, Shared()[2]);
+
+            TestGame.Click(Find<MainScreenView>(), "_playWithBotButton");
+            TestGame.Click(Find<NewNetworkGamePopupView>(), "_playWithFriendsButton");
+            var buddies = Find<PlayWithBuddiesPopupView>();
+            TestGame.Field<Toggle>(buddies, "_dontShowAgainToggle").isOn = true;
+            TestGame.Click(buddies, "_sendButton");
+            Assert.True(Until(() => Shared().Count == 4));
+            Assert.False(profile.ShareLinkWithPopup);
+            TestGame.Click(Find<MainScreenView>(), "_playWithBotButton");
+            TestGame.Click(Find<NewNetworkGamePopupView>(), "_playWithFriendsButton");
+            Assert.True(Until(() => Shared().Count == 5));
+            Assert.Null(Find<PlayWithBuddiesPopupView>());
+        }
+
+        private static T Find<T>() where T : Object => TestGame.Find<T>();
     }
 }

@@ -60,16 +60,31 @@ namespace Tests.Jobs
         }
 
         /// <summary>Menu, "play online", "random player": the duel with the bot opens on the Game scene.</summary>
+        /// <summary>
+        /// A player whose first session (the tutorial) lasted long enough to sign in and hand its
+        /// push token to the server; the next start sends the tutorial's bot invite (the first game).
+        /// </summary>
+        internal static TestGame StartOnline()
+        {
+            var game = TestGame.Start(tutorialDone: false);
+            var profile = game.Resolve<PlayerProfile>();
+            Assert.True(Until(() => !string.IsNullOrEmpty(profile.UserId)));
+            Until(() => false, 1);
+            profile.SetTutorialFinished(profile.CurrentLevel);
+            game.Restart();
+            Assert.True(Until(() => game.Resolve<MultiplayerManager>().ActiveGames.Count == 1));
+            return game;
+        }
+
+        /// <summary>Menu, "play online", "random player": the duel with the bot (the second crossword) opens.</summary>
         private static ActiveGameModel StartBotDuel(TestGame game)
         {
-            // The tutorial's bot invite is the first game (the client sends it only if signed in
-            // by its first Tick), so the duel always gets the server's second crossword.
-            Assert.True(Until(() => !string.IsNullOrEmpty(game.Resolve<PlayerProfile>().UserId)));
-            Post(game, "tutorial-finished", new { uuid = game.Resolve<PlayerProfile>().UserId });
             ToMenu(game);
             TestGame.Click(TestGame.Find<MainScreenView>(), "_playWithBotButton");
-            TestGame.Click(TestGame.Find<NewNetworkGamePopupView>(), "_randomPlayerButton");
-            Assert.True(Until(() => Board() is MultiplayerCrosswordController && TestGame.Find<SearchPopupView>() == null));
+            TestGame.Field<UnityEngine.UI.Button>(TestGame.Find<NewNetworkGamePopupView>(), "_randomPlayerButton").onClick.Invoke();
+            bool searched = false;
+            Assert.True(Until(() => (searched |= TestGame.Find<SearchPopupView>() != null) && Board() is MultiplayerCrosswordController
+                && TestGame.Find<SearchPopupView>() == null));
             Engine.RunFrames(10);
             return game.Resolve<MultiplayerManager>().GetCurrentOnlineGame();
         }
@@ -102,13 +117,15 @@ namespace Tests.Jobs
         [Fact]
         public void SignedInPlayerPlaysADuelWithTheBotToTheEndAndAsksForARematch()
         {
-            using var game = TestGame.Start();
+            using var game = StartOnline();
             var profile = game.Resolve<PlayerProfile>();
             var duel = StartBotDuel(game);
             Assert.StartsWith("user-", profile.UserId);
             JToken status = Status(game, duel.GameId);
             Assert.Equal("Bot", (string)status["rivalNick"]);
-            Assert.Equal((int)status["wordCount"], profile.CurrentOnlineLevel.Words.Count(w => !w.IsBonus));
+            JToken crossword = Post(game, "get-crossword", new { uuid = profile.UserId, guid = duel.GameId });
+            Assert.Equal(crossword["hWords"].Concat(crossword["vWords"]).Append(crossword["coinsWord"]).Select(w => (string)w["word"]).OrderBy(w => w),
+                profile.CurrentOnlineLevel.Words.Where(w => !w.IsBonus).Select(w => w.Word).OrderBy(w => w));
 
             // The first open word each turn: the bot gets the longer words and wins.
             PlayToTheEnd(game, duel.GameId, words => words.First());
@@ -129,7 +146,7 @@ namespace Tests.Jobs
         [Fact]
         public void ARightWordScoresAndOpensItsCellsAWrongOneDoesNothingAndTheBotsWordComesByPush()
         {
-            using var game = TestGame.Start();
+            using var game = StartOnline();
             game.Server.BotReplyDelay = TimeSpan.FromSeconds(2);
             var duel = StartBotDuel(game);
             var coins = game.Resolve<PlayerProfile>().CurrentOnlineLevel.Words.First(w => w.IsPayment);
@@ -155,7 +172,7 @@ namespace Tests.Jobs
         [Fact]
         public void APushWithAnOlderStepTimeIsIgnored()
         {
-            using var game = TestGame.Start();
+            using var game = StartOnline();
             var duel = StartBotDuel(game);
             var stale = (JObject)Status(game, duel.GameId);
             stale["lastStepTime"] = (double)stale["lastStepTime"] - 10;
@@ -171,7 +188,7 @@ namespace Tests.Jobs
         [Fact]
         public void AWonDuelEndsWithTheWinTitleCountsTheVictoryAndOffersNoRematch()
         {
-            using var game = TestGame.Start();
+            using var game = StartOnline();
             var profile = game.Resolve<PlayerProfile>();
             var duel = StartBotDuel(game);
 

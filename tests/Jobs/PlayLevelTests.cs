@@ -1,60 +1,142 @@
-using System;
 using System.Linq;
 using Crossword;
 using Crossword.Selector;
-using Services;
 using Signals;
+using UI.View;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using Zenject;
 
 namespace Tests.Jobs
 {
     public class PlayLevelTests
     {
-        private readonly ITestOutputHelper _out;
-        public PlayLevelTests(ITestOutputHelper o) { _out = o; }
-
-        string Grid() { var ls = TestGame.Find<UI.View.CrosswordView>().Content.GetComponentsInChildren<Letter>(); return string.Join(" ", ls.Select(l => (l.IsOpened ? l.Text.ToUpper() : l.IsHintOpened ? l.Text : ".") )); }
+        // Level 1 (3x3): eat 0-2, ate 1,4,7 (golden), tea 2,5,8, bonus "at"; cells 3 and 6 are in no word.
+        private static TestGame StartAt(int level)
+        {
+            var game = TestGame.Start();
+            game.Resolve<PlayerProfile>().CurrentLevel = level;
+            game.Restart();
+            return game;
+        }
 
         [Fact]
-        public void Explore()
+        public void SwipedWordsFillTheCrosswordAreSavedAndTheLastOneCompletesTheLevel()
         {
             using var game = TestGame.Start();
-            var p = game.Resolve<PlayerProfile>();
-            var dm = game.Resolve<DataManager>();
-            LevelCompletedSignal got = null;
-            game.Resolve<SignalBus>().Subscribe<LevelCompletedSignal>(s => got = s);
-            var ui = TestGame.Find<UI.View.GameUIView>();
-            Func<string, string> txt = n => ((TMPro.TMP_Text)typeof(UI.View.GameUIView).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ui)).text;
-            void Dump(string w) => _out.WriteLine($"{w}: grid {Grid()} coll {string.Join(",", p.CurrentLevelProgress.CollectedWords)} opened {p.CurrentLevelProgress.OpenedLetters.Count} coins {p.Coins} ui coins {txt("_coinsText")} bonus {txt("_bonusWordsCountText")} sig {got?.LevelExp}/{got?.LevelBonusWordsFound}");
-            Dump("start");
-            var sel = TestGame.Find<SelectorController>();
-            string Wheel() => string.Join(" ", sel.LettersTransform.Select(t => t.GetComponent<LetterButton>().Letter + "@" + t.localPosition.x.ToString("0") + "," + t.localPosition.y.ToString("0") + "#" + t.GetSiblingIndex() + (t.parent == null ? "" : t.parent.name)));
-            _out.WriteLine("wheel " + Wheel());
-            var btns = sel.LettersTransform.Select(t => t.gameObject).ToList();
-            sel.OnPointerDown(TestGame.Pointer(btns[0])); sel.OnDrag(TestGame.Pointer(btns[1]));
-            var swc = TestGame.Find<SelectedWordController>();
-            var lr = TestGame.Find<UnityEngine.UI.Extensions.UILineRenderer>();
-            _out.WriteLine($"drag: word '{((TMPro.TMP_Text)typeof(SelectedWordController).GetField("_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(swc)).text}' line {lr.enabled} {lr.Points.Length} states {string.Join(",", btns.Select(b => b.GetComponent<LetterButton>().SelectingState))}");
-            sel.OnDrag(TestGame.Pointer(btns[0]));
-            _out.WriteLine($"back: line {lr.Points.Length} states {string.Join(",", btns.Select(b => b.GetComponent<LetterButton>().SelectingState))}");
-            sel.OnPointerUp(TestGame.Pointer(btns[0]));
-            _out.WriteLine($"up: line {lr.enabled} states {string.Join(",", btns.Select(b => b.GetComponent<LetterButton>().SelectingState))}");
-            var shuf = (UnityEngine.UI.Button)typeof(UI.View.GameUIView).GetField("_shuffleButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ui);
-            shuf.onClick.Invoke(); Engine.RunFrames(20); _out.WriteLine("mid " + Wheel());
-            Engine.RunFrames(60); _out.WriteLine("after " + Wheel());
-            game.Swipe("eat"); Dump("eat");
-            game.Swipe("ate"); Dump("ate");
-            game.Swipe("at"); Dump("at");
-            game.Swipe("tae"); Dump("tae");
-            game.Swipe("eat"); Engine.RunFrames(10);
-            var ls = TestGame.Find<UI.View.CrosswordView>().Content.GetComponentsInChildren<Letter>();
-            _out.WriteLine("rot " + string.Join(",", ls.Select(l => l.transform.localRotation.eulerAngles.z)));
-            game.Restart(); p = game.Resolve<PlayerProfile>(); Dump("restart");
-            game.Resolve<SignalBus>().Subscribe<LevelCompletedSignal>(s => got = s);
-            game.Swipe("tea"); Dump("tea");
+            var ui = TestGame.Find<GameUIView>();
+
+            game.Swipe("eat");
+            Assert.Equal("EAT......", TestGame.Grid());
+            game.Swipe("tae");
+            Assert.Equal("EAT......", TestGame.Grid());
+            game.Swipe("at");
+            Assert.Equal("1", TestGame.Field<TMPro.TMP_Text>(ui, "_bonusWordsCountText").text);
+
+            game.Restart();
+            var profile = game.Resolve<PlayerProfile>();
+            Assert.Equal("EAT......", TestGame.Grid());
+            Assert.Equal(new[] { "eat", "at" }, profile.CurrentLevelProgress.CollectedWords);
+            Assert.Equal("1", TestGame.Field<TMPro.TMP_Text>(TestGame.Find<GameUIView>(), "_bonusWordsCountText").text);
+
+            LevelCompletedSignal done = null;
+            game.Resolve<SignalBus>().Subscribe<LevelCompletedSignal>(s => done = s);
+            game.Swipe("tea");
+            Assert.Null(done);
+            game.Swipe("ate");
+            Assert.Equal("EAT.TE.EA", TestGame.Grid());
+            Assert.Equal(11, done.LevelExp);
+            Assert.Equal(1, done.LevelBonusWordsFound);
+        }
+
+        [Fact]
+        public void AGoldenWordPaysOnlyItsClosedCells()
+        {
+            using var game = TestGame.Start();
+            var profile = game.Resolve<PlayerProfile>();
+            game.Swipe("eat");
+            game.Swipe("ate");
+            Assert.Equal(102, profile.Coins);
+            Assert.Equal("102", TestGame.Field<TMPro.TMP_Text>(TestGame.Find<GameUIView>(), "_coinsText").text);
+        }
+
+        [Fact]
+        public void AWordWhoseCellsOtherWordsOpenedIsCollectedAndCanFinishTheLevel()
+        {
+            // Level 2 (3 wide): tar 1,4,7; rats 3,6,9,12; star 2,5,8,11 (golden); rat 3,4,5 lies on the three.
+            using var game = StartAt(2);
+            LevelCompletedSignal done = null;
+            game.Resolve<SignalBus>().Subscribe<LevelCompletedSignal>(s => done = s);
+            game.Swipe("tar");
+            game.Swipe("rats");
+            Assert.Null(done);
+            game.Swipe("star");
+            Assert.Contains("rat", game.Resolve<PlayerProfile>().CurrentLevelProgress.CollectedWords);
+            Assert.Equal(14, done.LevelExp);
+            Assert.Equal(0, done.LevelBonusWordsFound);
+        }
+
+        [Fact]
+        public void AWordFoundAgainShakesAndChangesNothing()
+        {
+            using var game = TestGame.Start();
+            var profile = game.Resolve<PlayerProfile>();
+            game.Swipe("eat");
+            game.Swipe("at");
+            var star = TestGame.Field<Transform>(TestGame.Find<SelectedWordController>(), "_bonusStar");
+            var cell = TestGame.Find<CrosswordView>().Content.GetComponentsInChildren<Letter>()[0];
+
+            game.Swipe("eat");
+            game.Swipe("at");
+            Engine.RunFrames(5);
+
+            Assert.NotEqual(Quaternion.identity, cell.transform.localRotation);
+            Assert.NotEqual(Quaternion.identity, star.localRotation);
+            Assert.Equal(new[] { "eat", "at" }, profile.CurrentLevelProgress.CollectedWords);
+            Assert.Equal(3, profile.CurrentLevelProgress.OpenedLetters.Count);
+            Assert.Equal(100, profile.Coins);
+        }
+
+        [Fact]
+        public void DraggingBackOverThePreviousLetterDropsTheLastOne()
+        {
+            using var game = TestGame.Start();
+            var selector = TestGame.Find<SelectorController>();
+            GameObject B(char c) => selector.LettersTransform.First(t => t.GetComponent<LetterButton>().Letter == c).gameObject;
+
+            selector.OnPointerDown(TestGame.Pointer(B('e')));
+            selector.OnDrag(TestGame.Pointer(B('t')));
+            selector.OnDrag(TestGame.Pointer(B('e')));
+            selector.OnDrag(TestGame.Pointer(B('a')));
+            selector.OnDrag(TestGame.Pointer(B('t')));
+            selector.OnPointerUp(TestGame.Pointer(B('t')));
+            Engine.RunFrames(3);
+
+            Assert.Equal("EAT......", TestGame.Grid());
+        }
+
+        [Fact]
+        public void ShuffleMovesTheButtonsAndTheWheelKeepsTheirNewOrder()
+        {
+            using var game = TestGame.Start();
+            var selector = TestGame.Find<SelectorController>();
+            var slots = selector.LettersTransform.Select(t => t.localPosition).ToList();
+
+            for (int i = 0; i < 6 && selector.LettersTransform[0].GetComponent<LetterButton>().Letter == 'e'; i++)
+            {
+                TestGame.Click(TestGame.Find<GameUIView>(), "_shuffleButton");
+                Engine.RunFrames(70);
+            }
+
+            var wheel = selector.LettersTransform;
+            Assert.NotEqual('e', wheel[0].GetComponent<LetterButton>().Letter);
+            for (int i = 0; i < wheel.Count; i++)
+            {
+                Assert.Equal(i, wheel[i].GetSiblingIndex());
+                Assert.True((slots[i] - wheel[i].localPosition).magnitude < 0.01f);
+            }
+            game.Swipe("tea");
+            Assert.Equal("..T..E..A", TestGame.Grid());
         }
     }
 }

@@ -116,6 +116,10 @@ namespace Tests
             Engine.RunFrames(3);
         }
 
+        /// <summary>The crossword's cells row by row: an opened letter in capitals, a hinted one small, else '.'.</summary>
+        public static string Grid() => string.Concat(Find<UI.View.CrosswordView>().Content.GetComponentsInChildren<Letter>()
+            .Select(l => l.IsOpened ? char.ToUpperInvariant(l.Text[0]) : l.IsHintOpened ? l.Text[0] : '.'));
+
         public static PointerEventData Pointer(GameObject under)
         {
             var data = new PointerEventData(EventSystem.current);
