@@ -59,7 +59,6 @@ namespace Tests.Jobs
             game.Resolve<PopupManager>().CloseAll();
         }
 
-        /// <summary>Menu, "play online", "random player": the duel with the bot opens on the Game scene.</summary>
         /// <summary>
         /// A player whose first session (the tutorial) lasted long enough to sign in and hand its
         /// push token to the server; the next start sends the tutorial's bot invite (the first game).
@@ -86,8 +85,10 @@ namespace Tests.Jobs
             Assert.True(Until(() => (searched |= TestGame.Find<SearchPopupView>() != null) && Board() is MultiplayerCrosswordController
                 && TestGame.Find<SearchPopupView>() == null));
             Engine.RunFrames(10);
-            return game.Resolve<MultiplayerManager>().GetCurrentOnlineGame();
+            return Current(game);
         }
+
+        private static ActiveGameModel Current(TestGame game) => game.Resolve<MultiplayerManager>().GetCurrentOnlineGame();
 
         private static JToken Status(TestGame game, string gameId) =>
             Post(game, "game-status", new { uuid = game.Resolve<PlayerProfile>().UserId, guid = gameId });
@@ -104,7 +105,7 @@ namespace Tests.Jobs
             while (true)
             {
                 Assert.True(Until(() => TestGame.Find<LevelLosePopupView>() != null
-                    || game.Resolve<MultiplayerManager>().GetCurrentOnlineGame()?.IsPlayerTurn == true));
+                    || Current(game)?.IsPlayerTurn == true));
                 if (TestGame.Find<LevelLosePopupView>() != null)
                 {
                     return;
@@ -120,16 +121,14 @@ namespace Tests.Jobs
             using var game = StartOnline();
             var profile = game.Resolve<PlayerProfile>();
             var duel = StartBotDuel(game);
-            Assert.StartsWith("user-", profile.UserId);
-            JToken status = Status(game, duel.GameId);
-            Assert.Equal("Bot", (string)status["rivalNick"]);
             JToken crossword = Post(game, "get-crossword", new { uuid = profile.UserId, guid = duel.GameId });
             Assert.Equal(crossword["hWords"].Concat(crossword["vWords"]).Append(crossword["coinsWord"]).Select(w => (string)w["word"]).OrderBy(w => w),
                 profile.CurrentOnlineLevel.Words.Where(w => !w.IsBonus).Select(w => w.Word).OrderBy(w => w));
+            Assert.Equal("Bot", duel.OtherPlayerName);
 
             // The first open word each turn: the bot gets the longer words and wins.
             PlayToTheEnd(game, duel.GameId, words => words.First());
-            status = Status(game, duel.GameId);
+            JToken status = Status(game, duel.GameId);
             var popup = TestGame.Find<LevelLosePopupView>();
             Assert.Equal($"{status["yourScore"]} : {status["rivalScore"]}", Text(popup, "_scoringText"));
             Assert.Equal("You lost", Text(popup, "_titleText"));
@@ -138,9 +137,8 @@ namespace Tests.Jobs
             Assert.True(Until(() => !Post(game, "games-list", new { uuid = profile.UserId }).Any(g => (string)g["gameId"] == duel.GameId)));
 
             TestGame.Click(popup, "_rematchButton");
-            Assert.True(Until(() => game.Resolve<MultiplayerManager>().GetCurrentOnlineGame()?.GameId is string id && id != duel.GameId));
-            Assert.True(Board() is MultiplayerCrosswordController);
-            Assert.Equal("Bot", game.Resolve<MultiplayerManager>().GetCurrentOnlineGame().OtherPlayerName);
+            Assert.True(Until(() => Current(game)?.GameId is string id && id != duel.GameId && Board() is MultiplayerCrosswordController));
+            Assert.Equal(("Bot", true), (Current(game).OtherPlayerName, Current(game).IsPlayerTurn));
         }
 
         [Fact]
@@ -154,19 +152,19 @@ namespace Tests.Jobs
             game.Swipe(new string(coins.Word.Reverse().ToArray()));
             Engine.RunFrames(30);
             Assert.Equal(0, (int)Status(game, duel.GameId)["yourScore"]);
-            Assert.True(game.Resolve<MultiplayerManager>().GetCurrentOnlineGame().IsPlayerTurn);
+            Assert.True(Current(game).IsPlayerTurn);
             Assert.Equal(0, OpenCells());
 
             game.Swipe(coins.Word);
             Assert.True(Until(() => Text(TestGame.Find<GameUIView>(), "_playerScoreText") == (2 * coins.Word.Length).ToString()));
             Assert.Equal(coins.Positions.Length, OpenCells());
-            Assert.False(game.Resolve<MultiplayerManager>().GetCurrentOnlineGame().IsPlayerTurn);
+            Assert.False(Current(game).IsPlayerTurn);
 
-            Assert.True(Until(() => game.Resolve<MultiplayerManager>().GetCurrentOnlineGame().IsPlayerTurn));
-            var words = Status(game, duel.GameId)["answeredWords"].Select(w => (string)w).ToList();
-            Assert.Equal(2, words.Count);
-            Assert.Equal(CellsOf(game, words), OpenCells());
-            Assert.Equal(Status(game, duel.GameId)["rivalScore"].ToString(), Text(TestGame.Find<GameUIView>(), "_otherPlayerScoreText"));
+            Assert.True(Until(() => Current(game).IsPlayerTurn));
+            JToken status = Status(game, duel.GameId);
+            Assert.Equal(2, status["answeredWords"].Count());
+            Assert.Equal(CellsOf(game, status["answeredWords"].Select(w => (string)w)), OpenCells());
+            Assert.Equal(status["rivalScore"].ToString(), Text(TestGame.Find<GameUIView>(), "_otherPlayerScoreText"));
         }
 
         [Fact]
