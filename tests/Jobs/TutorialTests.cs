@@ -1,66 +1,102 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using Crossword;
+using Crossword.Selector;
 using Enums;
-using Services;
+using Signals;
 using TMPro;
 using UI.Controllers;
 using UI.Managers;
 using UI.View;
+using UI.View.Popups;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
+using Zenject;
 
 namespace Tests.Jobs
 {
     public class TutorialTests
     {
-        private readonly ITestOutputHelper _out;
-        public TutorialTests(ITestOutputHelper o) { _out = o; }
+        // Level 1 is the tutorial level: it names eat, tea, ate in turn; "at" is its bonus word.
+        private static string Tooltip() => TestGame.Field<TMP_Text>(TestGame.Find<GameUIView>(), "_tutorialTooltipText").text;
 
-        static T F<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        private static LevelCompletePopupView Popup(TestGame game)
+        {
+            Assert.True(game.RunUntil(() => TestGame.Find<LevelCompletePopupView>() != null, 1000000));
+            Engine.RunFrames(3);
+            return TestGame.Find<LevelCompletePopupView>();
+        }
 
         [Fact]
-        public void Scratch()
+        public void ANewPlayerIsGuidedWordByWordAndTheLastWordEndsTheTutorial()
         {
-            var sw = new System.IO.StringWriter();
-            var old = Console.Out;
-            Console.SetOut(sw);
-            try
+            using var game = TestGame.Start(tutorialDone: false);
+            var profile = game.Resolve<PlayerProfile>();
+            var finger = TestGame.Find<GameUIView>().TutorialFingerAnimator;
+            var letters = TestGame.Find<SelectorController>().GetLettersForWord("eat");
+            Assert.Equal("Swipe to make the word<color=#ff5394> EAT</color>", Tooltip());
+            Assert.True(finger.gameObject.activeSelf);
+            Assert.Equal(2, TestGame.Field<Transform>(finger, "_linesContent").GetComponentsInChildren<Test.DotLine>().Length);
+            var path = Enumerable.Range(0, 240).Select(i =>
             {
-                using var game = TestGame.Start(tutorialDone: false);
-                var ui = TestGame.Find<GameUIView>();
-                var profile = game.Resolve<PlayerProfile>();
-                Console.WriteLine("### tooltip: " + F<TextMeshProUGUI>(ui, "_tutorialTooltipText").text + " active=" + F<GameObject>(ui, "_tutorialTooltip").activeSelf);
-                Console.WriteLine("### finger active: " + ui.TutorialFingerAnimator.gameObject.activeSelf);
-                Console.WriteLine("### lines: " + F<Transform>(ui.TutorialFingerAnimator, "_linesContent").childCount);
-                game.Swipe("tea");
-                Console.WriteLine("### after tea: " + string.Join(",", profile.CurrentLevelProgress.CollectedWords));
-                game.Swipe("eat");
-                Console.WriteLine("### after eat: " + string.Join(",", profile.CurrentLevelProgress.CollectedWords) + " tooltip " + F<TextMeshProUGUI>(ui, "_tutorialTooltipText").text);
-                game.Swipe("tea");
-                game.Swipe("ate");
-                Console.WriteLine("### after all: " + string.Join(",", profile.CurrentLevelProgress.CollectedWords) + " finished=" + profile.TutorialFinished);
-                var t0 = DateTime.Now;
-                bool ok = game.RunUntil(() => TestGame.Find<UI.View.Popups.LevelCompletePopupView>() != null, 100000);
-                Console.WriteLine("### popup " + ok + " after " + (DateTime.Now - t0).TotalMilliseconds);
-                game.RunUntil(() => false, 30);
-                var v = TestGame.Find<UI.View.Popups.LevelCompletePopupView>();
-                foreach (var n in new[]{"_expRewardText","_coinsText","_bonusWordsText","_completedLevelText","_levelText","_rewardProgressText","_giftAmountText"}) Console.WriteLine("### " + n + "=" + F<TextMeshProUGUI>(v, n).text);
-                foreach (var n in new[]{"_nextLevelLabel","_mainScreenLabel","_gift","_levelUp","_rewardProgress"}) Console.WriteLine("### " + n + "=" + F<GameObject>(v, n).activeSelf);
-                Console.WriteLine("### scene " + game.Resolve<AppSceneManager>().GetCurrentSceneType() + " level " + profile.CurrentLevel + " exp " + profile.Experience + " lvl " + profile.Level + " coins " + profile.Coins);
-                F<UnityEngine.UI.Button>(v, "_nextButton").onClick.Invoke();
-                game.RunUntil(() => false, 100);
-                Console.WriteLine("### after next: scene " + game.Resolve<AppSceneManager>().GetCurrentSceneType() + " popup " + (TestGame.Find<UI.View.Popups.LevelCompletePopupView>() != null));
-                game.Restart();
-                Console.WriteLine("### restarted scene " + game.Resolve<AppSceneManager>().GetCurrentSceneType() + " finished " + game.Resolve<PlayerProfile>().TutorialFinished);
-            }
-            finally
+                Engine.Frame();
+                return finger.transform.position;
+            }).ToList();
+            Assert.All(letters, l => Assert.Contains(path, p => (p - l.position).magnitude < 3));
+
+            game.Swipe("eat");
+            Assert.Equal("EAT......", TestGame.Grid());
+            Assert.Contains(" TEA<", Tooltip());
+            game.Swipe("tea");
+            Assert.Contains(" ATE<", Tooltip());
+            game.Swipe("ate");
+            Assert.True(profile.TutorialFinished);
+            Assert.False(TestGame.Field<GameObject>(TestGame.Find<GameUIView>(), "_tutorialTooltip").activeSelf);
+            Assert.False(finger.gameObject.activeSelf);
+
+            var popup = Popup(game);
+            Assert.True(TestGame.Field<GameObject>(popup, "_mainScreenLabel").activeSelf);
+            TestGame.Click(popup, "_nextButton");
+            Assert.True(game.RunUntil(() => TestGame.Find<LevelCompletePopupView>() == null));
+            Assert.Equal(ProjectScenes.Menu, game.Resolve<AppSceneManager>().GetCurrentSceneType());
+        }
+
+        [Fact]
+        public void AWordThatIsNotTheNamedOneIsRefusedAndOpensNothing()
+        {
+            using var game = TestGame.Start(tutorialDone: false);
+            game.Swipe("tea");
+            game.Swipe("at");
+            Assert.Equal(".........", TestGame.Grid());
+            Assert.Empty(game.Resolve<PlayerProfile>().CurrentLevelProgress.CollectedWords);
+            Assert.Equal("0", TestGame.Field<TMP_Text>(TestGame.Find<GameUIView>(), "_bonusWordsCountText").text);
+            Assert.Contains(" EAT<", Tooltip());
+            game.Swipe("eat");
+            Assert.Equal("EAT......", TestGame.Grid());
+        }
+
+        [Fact]
+        public void QuittingMidwayStartsTheTutorialOverAndTheFinishedOneIsKept()
+        {
+            using var game = TestGame.Start(tutorialDone: false);
+            game.Swipe("eat");
+            game.Restart();
+            Assert.Equal(".........", TestGame.Grid());
+            Assert.Contains(" EAT<", Tooltip());
+
+            LevelCompletedSignal done = null;
+            game.Resolve<SignalBus>().Subscribe<LevelCompletedSignal>(s => done = s);
+            foreach (var word in new[] { "eat", "tea", "ate" })
             {
-                Console.SetOut(old);
-                _out.WriteLine(sw.ToString());
+                game.Swipe(word);
             }
+            Assert.True(done.Tutorial);
+            Popup(game);
+
+            game.Restart();
+            Assert.True(game.Resolve<PlayerProfile>().TutorialFinished);
+            Assert.Equal(ProjectScenes.Game, game.Resolve<AppSceneManager>().GetCurrentSceneType());
+            Assert.IsType<CrosswordController>(TestGame.Find<Installers.GameInstaller>().GetComponent<SceneContext>().Container.Resolve<ICrosswordController>());
+            Assert.Equal(2, game.Resolve<Services.DataManager>().SelectedLevel.LevelId);
         }
     }
 }
