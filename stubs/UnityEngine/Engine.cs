@@ -134,13 +134,6 @@ namespace UnityEngine
                     }
                 }
             }
-
-            public void Clear()
-            {
-                while (m_queue.TryDequeue(out _))
-                {
-                }
-            }
         }
 
         // ---------------------------------------------------------------- frames
@@ -295,7 +288,9 @@ namespace UnityEngine
             ActiveScene = null;
             s_ddolScene = null;
             s_resourceCache.Clear();
-            s_context.Clear();
+            // A new context: continuations of the old run (delays, requests) are dropped with it.
+            s_context = null;
+            EnsureContext();
             PlayerPrefs.ClearCache();
             OpenedUrls.Clear();
             InternetReachable = true;
