@@ -59,6 +59,7 @@ namespace Services
             }
 
             SelectedLevel = level;
+            UnityEngine.Debug.Log($"Level {level.LevelId} loaded: {new string(level.LettersPalette)}, {_playerProfile.Name} has {_playerProfile.Coins} coins, exp {_playerProfile.Experience}");
             LevelLoaded();
             return Task.CompletedTask;
         }
