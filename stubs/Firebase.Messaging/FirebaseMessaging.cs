@@ -3,7 +3,7 @@
 // token is its own (derived from the data folder). A TokenReceived handler gets the token once after it
 // is added; MessageReceived is raised for each message sent to this token. Handlers run on the thread
 // (SynchronizationContext) that added them, the main thread.
-// Stand-in API: FirebaseMessaging.CurrentToken, FirebaseMessaging.Deliver(token, data[, notificationOpened])
+// Stand-in API: FirebaseMessaging.CurrentToken, FirebaseMessaging.Deliver(token, data)
 // (the game server stand-in calls Deliver for its pushes).
 using System;
 using System.Collections.Generic;
@@ -21,15 +21,14 @@ namespace Firebase.Messaging
 
     public sealed class FirebaseMessage
     {
-        internal FirebaseMessage(IDictionary<string, string> data, bool notificationOpened)
+        internal FirebaseMessage(IDictionary<string, string> data)
         {
             Data = data;
-            NotificationOpened = notificationOpened;
         }
 
         public IDictionary<string, string> Data { get; private set; }
 
-        public bool NotificationOpened { get; private set; }
+        public bool NotificationOpened { get; }
     }
 
     public sealed class MessageReceivedEventArgs : EventArgs
@@ -92,13 +91,6 @@ namespace Firebase.Messaging
         // Messages to other tokens do not reach this installation.
         public static void Deliver(string token, IDictionary<string, string> data)
         {
-            Deliver(token, data, false);
-        }
-
-        // Stand-in API: notificationOpened true is a message that the player opened from the
-        // notification tray.
-        public static void Deliver(string token, IDictionary<string, string> data, bool notificationOpened)
-        {
             if (token != CurrentToken)
             {
                 Debug.Log("FirebaseMessaging: message for another device's token dropped");
@@ -110,7 +102,7 @@ namespace Firebase.Messaging
                 return;
             }
             var copy = new Dictionary<string, string>(data);
-            s_messageHandlers.Raise(new MessageReceivedEventArgs(new FirebaseMessage(copy, notificationOpened)));
+            s_messageHandlers.Raise(new MessageReceivedEventArgs(new FirebaseMessage(copy)));
         }
     }
 }

@@ -43,8 +43,6 @@ namespace GameServer
         /// <summary>"http://127.0.0.1:PORT/", ending with the path separator.</summary>
         public string BaseUrl { get; private set; }
 
-        public int Port { get; private set; }
-
         /// <summary>How long the bot waits before it answers a player's turn.</summary>
         public TimeSpan BotReplyDelay { get; set; } = TimeSpan.FromSeconds(0.5);
 
@@ -57,27 +55,26 @@ namespace GameServer
             }
         }
 
-        /// <summary>Listens on 127.0.0.1:port; port 0 picks a free one.</summary>
-        public static GameServerStandIn Start(int port = 0)
+        /// <summary>Listens on 127.0.0.1 at a free port.</summary>
+        public static GameServerStandIn Start()
         {
             var server = new GameServerStandIn();
             for (int attempt = 0; ; attempt++)
             {
-                int candidate = port != 0 ? port : FreePort();
+                int candidate = FreePort();
                 var listener = new HttpListener();
                 listener.Prefixes.Add($"http://127.0.0.1:{candidate}/");
                 try
                 {
                     listener.Start();
                 }
-                catch (HttpListenerException) when (port == 0 && attempt < 10)
+                catch (HttpListenerException) when (attempt < 10)
                 {
                     listener.Close();
                     continue;
                 }
 
                 server._listener = listener;
-                server.Port = candidate;
                 server.BaseUrl = $"http://127.0.0.1:{candidate}/";
                 break;
             }
@@ -226,11 +223,10 @@ namespace GameServer
             if (!_usersByDevice.TryGetValue(deviceId, out User user))
             {
                 _userCount++;
-                user = new User { Uuid = "user-" + _userCount, DeviceId = deviceId, Nickname = "Player" + _userCount };
+                user = new User { Uuid = "user-" + _userCount, Nickname = "Player" + _userCount };
                 _usersByDevice.Add(deviceId, user);
                 _usersById.Add(user.Uuid, user);
             }
-            user.UtcOffset = (string)request["utcOffset"];
             return new UserAnswer { Uuid = user.Uuid, Nickname = user.Nickname, Avatar = user.Avatar };
         }
 
@@ -623,8 +619,6 @@ namespace GameServer
         private class User
         {
             public string Uuid;
-            public string DeviceId;
-            public string UtcOffset;
             public string Nickname;
             public string Avatar = "";
             public string Token;

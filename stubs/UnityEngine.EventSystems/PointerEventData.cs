@@ -20,8 +20,8 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        public Vector2 position { get; set; }
+        public Vector2 position { get; }
 
-        public Vector2 pressPosition { get; set; }
+        public Vector2 pressPosition { get; }
     }
 }

@@ -41,8 +41,7 @@ namespace UnityEngine.Purchasing
             foreach (ProductDefinition definition in builder.ordered)
             {
                 decimal price = 0.99m + products.Count;
-                var metadata = new ProductMetadata("$" + price.ToString("0.00", CultureInfo.InvariantCulture),
-                    definition.id, "", "USD", price);
+                var metadata = new ProductMetadata("$" + price.ToString("0.00", CultureInfo.InvariantCulture));
                 products.Add(new Product(definition, metadata, true));
             }
             if (products.Count == 0)
@@ -72,7 +71,7 @@ namespace UnityEngine.Purchasing
             public void InitiatePurchase(string productId)
             {
                 Product product = products.WithID(productId) ??
-                    new Product(new ProductDefinition(productId, ProductType.Consumable), null, false);
+                    new Product(new ProductDefinition(productId), null, false);
                 InitiatePurchase(product);
             }
 

@@ -24,13 +24,11 @@ namespace UnityEngine.UI.Extensions
         public float ColumnSpacing
         {
             get { return columnSpacing; }
-            set { columnSpacing = value; }
         }
 
         public float RowSpacing
         {
             get { return rowSpacing; }
-            set { rowSpacing = value; }
         }
     }
 }

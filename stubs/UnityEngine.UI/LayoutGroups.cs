@@ -12,7 +12,6 @@ namespace UnityEngine.UI
         public RectOffset padding
         {
             get { return m_Padding; }
-            set { m_Padding = value; }
         }
 
         public virtual void CalculateLayoutInputHorizontal()
@@ -27,7 +26,6 @@ namespace UnityEngine.UI
         public float spacing
         {
             get { return m_Spacing; }
-            set { m_Spacing = value; }
         }
     }
 
@@ -51,19 +49,16 @@ namespace UnityEngine.UI
         public Vector2 cellSize
         {
             get { return m_CellSize; }
-            set { m_CellSize = value; }
         }
 
         public Vector2 spacing
         {
             get { return m_Spacing; }
-            set { m_Spacing = value; }
         }
 
         public Constraint constraint
         {
             get { return m_Constraint; }
-            set { m_Constraint = value; }
         }
     }
 

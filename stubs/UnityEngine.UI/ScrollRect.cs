@@ -12,9 +12,9 @@ namespace UnityEngine.UI
         private Vector2 m_ContentStart;
         private bool m_Dragging;
 
-        public bool horizontal { get; set; } = true;
+        public bool horizontal { get; } = true;
 
-        public bool vertical { get; set; } = true;
+        public bool vertical { get; } = true;
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Application (a release build on an Android device: isEditor false), RuntimePlatform and
 // NetworkReachability. persistentDataPath and internetReachability come from the Engine class.
-using System;
 
 namespace UnityEngine
 {
@@ -13,7 +12,6 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
     }
 

@@ -19,12 +19,9 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; internal set; }
-        public Rect rect { get; internal set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite();
         }
     }
 
@@ -34,7 +31,7 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        public float scaleFactor { get; set; } = 1f;
+        public float scaleFactor { get; } = 1f;
 
         public static void ForceUpdateCanvases()
         {

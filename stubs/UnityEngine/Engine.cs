@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Threading;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -25,19 +24,12 @@ namespace UnityEngine
         public static bool InternetReachable { get; set; } = true;
         public static List<string> OpenedUrls { get; } = new List<string>();
         public static string PersistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "persistent");
-        public static string ResourcesPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
-        public static string ApplicationIdentifier { get; set; } = "com.standin.wordgame";
+        public static string ResourcesPath { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string ApplicationIdentifier { get; } = "com.standin.wordgame";
 
         // Input state read by UnityEngine.Input.
         public static Vector3 MousePosition { get; set; }
         public static bool MouseButtonHeld { get; set; }
-        private static readonly HashSet<KeyCode> s_keysNextFrame = new HashSet<KeyCode>();
-
-        /// <summary>Input.GetKeyUp(key) is true during the next frame.</summary>
-        public static void PressKey(KeyCode key)
-        {
-            s_keysNextFrame.Add(key);
-        }
 
         // ---------------------------------------------------------------- state
         [ThreadStatic] internal static GameObject s_constructingFor;
@@ -46,7 +38,6 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> s_pendingStart = new List<MonoBehaviour>();
         private static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         private static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
-        private static readonly List<KeyValuePair<float, Object>> s_delayedDestroy = new List<KeyValuePair<float, Object>>();
         private static readonly List<AsyncOperation> s_pendingOps = new List<AsyncOperation>();
         private static int s_suppress;
         private static List<MonoBehaviour> s_deferred;
@@ -153,15 +144,11 @@ namespace UnityEngine
             Time.frameCount++;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledDeltaTime = dt;
             Time.unscaledTime += dt;
             Input.s_keysUp.Clear();
-            Input.s_keysUp.UnionWith(s_keysNextFrame);
-            s_keysNextFrame.Clear();
             s_behaviours.RemoveAll(b => b.m_destroyed);
             s_gameObjects.RemoveAll(g => g.m_destroyed);
 
-            RunDelayedDestroys();
             RunAsyncOperations();
             s_context.RunPending();
             RunPendingStarts();
@@ -278,7 +265,6 @@ namespace UnityEngine
             s_pendingStart.Clear();
             s_coroutines.Clear();
             s_invokes.Clear();
-            s_delayedDestroy.Clear();
             s_pendingOps.Clear();
             s_deferred = null;
             s_suppress = 0;
@@ -298,12 +284,10 @@ namespace UnityEngine
             s_lastFrameWall = -1.0;
             MousePosition = Vector3.zero;
             MouseButtonHeld = false;
-            s_keysNextFrame.Clear();
             Input.s_keysUp.Clear();
             Time.time = 0f;
             Time.deltaTime = 0f;
             Time.unscaledTime = 0f;
-            Time.unscaledDeltaTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
         }
@@ -380,17 +364,17 @@ namespace UnityEngine
             CallMessage(target, name);
         }
 
-        internal static void SendMessage(GameObject go, string name, object value, bool hasValue, bool requireReceiver)
+        internal static void SendMessage(GameObject go, string name, object value)
         {
             bool received = false;
             foreach (Component c in go.m_components.ToArray())
             {
                 if (c is MonoBehaviour mb && !mb.m_destroyed)
                 {
-                    received |= CallMessage(mb, name, value, hasValue);
+                    received |= CallMessage(mb, name, value, true);
                 }
             }
-            if (!received && requireReceiver)
+            if (!received)
             {
                 Debug.LogError("SendMessage " + name + " has no receiver!");
             }
@@ -617,20 +601,11 @@ namespace UnityEngine
             }
         }
 
-        internal static Transform TransformOf(Object o)
-        {
-            if (o is GameObject go)
-            {
-                return go.transform;
-            }
-            return (o as Component)?.transform;
-        }
-
-        internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
+        internal static IEnumerable<Object> FindObjects(Type type)
         {
             foreach (GameObject go in s_gameObjects.ToArray())
             {
-                if (go.m_destroyed || go.IsAsset || (!includeInactive && !go.activeInHierarchy))
+                if (go.m_destroyed || go.IsAsset || !go.activeInHierarchy)
                 {
                     continue;
                 }
@@ -722,7 +697,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 StopAllCoroutines(mb);
-                CancelInvoke(mb, null);
+                CancelInvoke(mb);
                 if (disable && mb.m_enableCalled)
                 {
                     mb.m_enableCalled = false;
@@ -737,27 +712,6 @@ namespace UnityEngine
             c.m_destroyed = true;
         }
 
-        internal static void DestroyLater(Object obj, float t)
-        {
-            s_delayedDestroy.Add(new KeyValuePair<float, Object>(Time.time + t, obj));
-        }
-
-        private static void RunDelayedDestroys()
-        {
-            if (s_delayedDestroy.Count == 0)
-            {
-                return;
-            }
-            foreach (KeyValuePair<float, Object> e in s_delayedDestroy.ToArray())
-            {
-                if (Time.time >= e.Key)
-                {
-                    s_delayedDestroy.Remove(e);
-                    DestroyObject(e.Value);
-                }
-            }
-        }
-
         // ---------------------------------------------------------------- Invoke
         internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
@@ -769,9 +723,9 @@ namespace UnityEngine
             s_invokes.Add(new InvokeEntry { Owner = owner, Method = method, Due = Time.time + time });
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        internal static void CancelInvoke(MonoBehaviour owner)
         {
-            s_invokes.RemoveAll(e => ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method));
+            s_invokes.RemoveAll(e => ReferenceEquals(e.Owner, owner));
         }
 
         private static void RunInvokes()
@@ -803,30 +757,10 @@ namespace UnityEngine
             }
             Coroutine co = new Coroutine();
             co.m_owner = owner;
-            co.m_routine = routine;
             co.m_stack.Add(routine);
             s_coroutines.Add(co);
             Step(co);
             return co;
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co)
-        {
-            if (co != null && ReferenceEquals(co.m_owner, owner))
-            {
-                co.m_done = true;
-            }
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in s_coroutines)
-            {
-                if (ReferenceEquals(co.m_owner, owner) && ReferenceEquals(co.m_routine, routine))
-                {
-                    co.m_done = true;
-                }
-            }
         }
 
         internal static void StopAllCoroutines(MonoBehaviour owner)
@@ -988,7 +922,7 @@ namespace UnityEngine
             }
             foreach (AsyncOperation op in s_pendingOps.ToArray())
             {
-                if (op.m_readyFrame <= Time.frameCount && op.allowSceneActivation)
+                if (op.m_readyFrame <= Time.frameCount)
                 {
                     s_pendingOps.Remove(op);
                     op.Finish();

@@ -256,7 +256,7 @@ namespace UnityEngine
         {
             if (ft == typeof(Sprite))
             {
-                return new Sprite { name = fieldName, texture = new Texture2D(2, 2), rect = new Rect(0f, 0f, 2f, 2f) };
+                return new Sprite { name = fieldName };
             }
             if (ft == typeof(Texture2D) || ft == typeof(Texture))
             {
@@ -463,22 +463,10 @@ namespace UnityEngine
             {
                 go.tag = (string)jo["tag"];
             }
-            if (jo["layer"] != null)
-            {
-                go.layer = (int)jo["layer"];
-            }
             if (jo["active"] != null)
             {
                 go.m_activeSelf = (bool)jo["active"];
             }
-            RectTransform rt = (RectTransform)go.transform;
-            if (jo["localPosition"] is JObject lp) rt.localPosition = (Vector3)UnitySerialization.Read(lp, typeof(Vector3), rt.localPosition, null, 0);
-            if (jo["localScale"] is JObject ls) rt.localScale = (Vector3)UnitySerialization.Read(ls, typeof(Vector3), rt.localScale, null, 0);
-            if (jo["sizeDelta"] is JObject sd) rt.sizeDelta = (Vector2)UnitySerialization.Read(sd, typeof(Vector2), rt.sizeDelta, null, 0);
-            if (jo["anchorMin"] is JObject amin) rt.anchorMin = (Vector2)UnitySerialization.Read(amin, typeof(Vector2), rt.anchorMin, null, 0);
-            if (jo["anchorMax"] is JObject amax) rt.anchorMax = (Vector2)UnitySerialization.Read(amax, typeof(Vector2), rt.anchorMax, null, 0);
-            if (jo["pivot"] is JObject pv) rt.pivot = (Vector2)UnitySerialization.Read(pv, typeof(Vector2), rt.pivot, null, 0);
-
             List<Component> claimed = new List<Component>();
             if (jo["components"] is JArray comps)
             {
@@ -505,10 +493,6 @@ namespace UnityEngine
                         c = go.AddComponent(t);
                     }
                     claimed.Add(c);
-                    if (cj["enabled"] != null && c is Behaviour b)
-                    {
-                        b.m_enabled = (bool)cj["enabled"];
-                    }
                     if (cj["fields"] is JObject fj)
                     {
                         fields.Add(new KeyValuePair<Component, JObject>(c, fj));

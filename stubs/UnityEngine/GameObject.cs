@@ -194,32 +194,9 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_components)
-            {
-                if (!c.m_destroyed && type.IsInstanceOfType(c))
-                {
-                    list.Add(c);
-                }
-            }
-            return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -227,11 +204,6 @@ namespace UnityEngine
             List<Component> list = new List<Component>();
             CollectInChildren(type, includeInactive, list, true);
             return list.Count > 0 ? list[0] : null;
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -244,13 +216,6 @@ namespace UnityEngine
                 result[i] = (T)(object)list[i];
             }
             return result;
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(type, includeInactive, list, false);
-            return list.ToArray();
         }
 
         internal void CollectInChildren(Type type, bool includeInactive, List<Component> list, bool firstOnly)
@@ -280,34 +245,9 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return (T)(object)GetComponentInParent(typeof(T));
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            Transform t = m_transform;
-            while (t != null)
-            {
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null)
-                {
-                    return c;
-                }
-                t = t.parent;
-            }
-            return null;
-        }
-
-        public void SendMessage(string methodName)
-        {
-            Engine.SendMessage(this, methodName, null, false, true);
-        }
-
         public void SendMessage(string methodName, object value)
         {
-            Engine.SendMessage(this, methodName, value, true, true);
+            Engine.SendMessage(this, methodName, value);
         }
     }
 }

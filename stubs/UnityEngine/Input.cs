@@ -1,16 +1,12 @@
 // Stand-in for UnityEngine.Input and KeyCode. The state is set by the host or tests through
-// Engine.PressKey / Engine.MouseButtonHeld / Engine.MousePosition and read by the scripts during a frame.
+// Engine.MouseButtonHeld / Engine.MousePosition and read by the scripts during a frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Return = 13,
-        Escape = 27,
-        Space = 32
+        Escape = 27
     }
 
     public static class Input

@@ -19,11 +19,6 @@ namespace UnityEngine
     {
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
             if (obj == null)
             {
                 return "";
@@ -33,26 +28,7 @@ namespace UnityEngine
             {
                 return "{}";
             }
-            return token.ToString(prettyPrint ? Formatting.Indented : Formatting.None);
-        }
-
-        public static T FromJson<T>(string json)
-        {
-            return (T)FromJson(json, typeof(T));
-        }
-
-        public static object FromJson(string json, Type type)
-        {
-            if (typeof(MonoBehaviour).IsAssignableFrom(type) || typeof(ScriptableObject).IsAssignableFrom(type))
-            {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            }
-            if (string.IsNullOrEmpty(json))
-            {
-                return type.IsValueType ? Activator.CreateInstance(type) : null;
-            }
-            object target = UnitySerialization.Create(type);
-            return UnitySerialization.Populate(target, JObject.Parse(json), null, 0);
+            return token.ToString(Formatting.None);
         }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Object: names, Instantiate (object graph clone), Destroy, FindObjectOfType,
 // DontDestroyOnLoad and Unity's "destroyed object == null" rule.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -80,49 +79,10 @@ namespace UnityEngine
             return (T)Engine.Clone(original, parent, false);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = (T)Engine.Clone(original, null, true);
-            Transform t = Engine.TransformOf(clone);
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return clone;
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Engine.Clone(original, null, true);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Engine.Clone(original, parent, false);
-        }
-
         // ---- Destroy ----
         public static void Destroy(Object obj)
         {
             Engine.DestroyObject(obj);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            if (t <= 0f)
-            {
-                Engine.DestroyObject(obj);
-            }
-            else
-            {
-                Engine.DestroyLater(obj, t);
-            }
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -138,7 +98,7 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            foreach (Object o in Engine.FindObjects(type, false))
+            foreach (Object o in Engine.FindObjects(type))
             {
                 return o;
             }

@@ -86,11 +86,11 @@ namespace UnityEngine
             }
         }
 
-        public static string GetString(string key, string defaultValue = "")
+        public static string GetString(string key)
         {
             lock (s_lock)
             {
-                return Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
+                return Data.strings.TryGetValue(key, out string v) ? v : "";
             }
         }
 

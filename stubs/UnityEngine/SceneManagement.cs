@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement: Scene, SceneManager, LoadSceneMode. A scene is its build action
 // registered with Engine.RegisterScene (it stands for the scene file).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -37,34 +36,14 @@ namespace UnityEngine.SceneManagement
             get { return m_data == null ? null : m_data.m_name; }
         }
 
-        public int buildIndex
-        {
-            get { return m_data == null ? -1 : m_data.m_buildIndex; }
-        }
-
         public bool isLoaded
         {
             get { return m_data != null && m_data.m_isLoaded; }
         }
 
-        public bool IsValid()
-        {
-            return m_data != null;
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             return Engine.RootsOf(m_data).ToArray();
-        }
-
-        public static bool operator ==(Scene a, Scene b)
-        {
-            return a.m_data == b.m_data;
-        }
-
-        public static bool operator !=(Scene a, Scene b)
-        {
-            return a.m_data != b.m_data;
         }
 
         public bool Equals(Scene other)
@@ -112,9 +91,9 @@ namespace UnityEngine.SceneManagement
             return new Scene(null);
         }
 
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
+        public static void LoadScene(int sceneBuildIndex)
         {
-            Engine.LoadSceneNow(Engine.FindSceneDef(sceneBuildIndex, null), mode);
+            Engine.LoadSceneNow(Engine.FindSceneDef(sceneBuildIndex, null), LoadSceneMode.Single);
         }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)

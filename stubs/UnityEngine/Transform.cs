@@ -19,19 +19,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.m_parent != null)
-                {
-                    t = t.m_parent;
-                }
-                return t;
-            }
-        }
-
         public int childCount
         {
             get { return m_children.Count; }
@@ -180,12 +167,6 @@ namespace UnityEngine
             set { m_localRotation = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return m_localRotation.eulerAngles; }
-            set { m_localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get
@@ -205,12 +186,6 @@ namespace UnityEngine
         {
             get { return m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
             set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 position

@@ -1,6 +1,5 @@
 // Stand-in for Zenject's binder chain types (Bind<T>().To<T>().From...().AsSingle().NonLazy()), only the
 // links the installers chain.
-using System;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

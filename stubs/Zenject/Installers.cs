@@ -25,13 +25,6 @@ namespace Zenject
 
     public class ScriptableObjectInstaller : ScriptableObject
     {
-        [Inject] private DiContainer m_container;
-
-        protected DiContainer Container
-        {
-            get { return m_container; }
-        }
-
         public virtual void InstallBindings()
         {
         }

@@ -52,7 +52,7 @@ namespace frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter
         {
         }
 
-        public virtual void ResetItems(int itemsCount, bool contentPanelEndEdgeStationary = false, bool keepVelocity = false)
+        public virtual void ResetItems(int itemsCount)
         {
             for (int i = 0; i < m_holders.Count; i++)
             {

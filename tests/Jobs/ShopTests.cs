@@ -83,6 +83,7 @@ namespace Tests.Jobs
             var profile = game.Resolve<PlayerProfile>();
             TestGame.Click(TestGame.Find<GameUIView>(), "_mainMenuButton");
             Assert.True(game.RunUntil(() => TestGame.Find<ProfileView>() != null));
+            Assert.True(AppodealAds.Unity.Api.Appodeal.BannerShown);
             var shop = OpenShop(TestGame.Find<ProfileView>(), "_shopButton");
             var tile = shop.GetComponentInChildren<PurchaseAdsItemView>();
 

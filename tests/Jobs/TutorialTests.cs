@@ -35,6 +35,7 @@ namespace Tests.Jobs
             var letters = TestGame.Find<SelectorController>().GetLettersForWord("eat");
             Assert.Equal("Swipe to make the word<color=#ff5394> EAT</color>", Tooltip());
             Assert.True(finger.gameObject.activeSelf);
+            Assert.False(AppodealAds.Unity.Api.Appodeal.BannerShown);
             Assert.Equal(2, TestGame.Field<Transform>(finger, "_linesContent").GetComponentsInChildren<Test.DotLine>().Length);
             var path = Enumerable.Range(0, 240).Select(i =>
             {

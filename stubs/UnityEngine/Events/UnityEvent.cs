@@ -51,11 +51,6 @@ namespace UnityEngine.Events
             m_listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_listeners.Remove(call);
-        }
-
         public void RemoveAllListeners()
         {
             m_listeners.Clear();
