@@ -66,7 +66,7 @@ namespace Tests.Jobs
 
             game.Swipe("tea");
             game.Swipe("ate");
-            Assert.True(game.RunUntil(() => TestGame.Find<LevelCompletePopupView>() != null, 100000));
+            Assert.True(game.RunUntil(() => TestGame.Find<LevelCompletePopupView>() != null));
             TestGame.Click(TestGame.Find<LevelCompletePopupView>(), "_dictionaryButton");
             Assert.Equal("<sprite=0>At*,Ate,Eat,Tea", Words(Popup()));
             Close();

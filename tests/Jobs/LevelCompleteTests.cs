@@ -40,13 +40,13 @@ namespace Tests.Jobs
                     game.Swipe(word);
                 }
             }
-            Assert.True(game.RunUntil(() => TestGame.Find<LevelCompletePopupView>() != null, 1000000));
+            Assert.True(game.RunUntil(() => TestGame.Find<LevelCompletePopupView>() != null));
             Engine.RunFrames(3);
             return TestGame.Find<LevelCompletePopupView>();
         }
 
         private static void WaitGift(TestGame game, LevelCompletePopupView popup) =>
-            Assert.True(game.RunUntil(() => Shown(popup, "_gift"), 1000000));
+            Assert.True(game.RunUntil(() => Shown(popup, "_gift")));
 
         /// <summary>The popup's next-level button, then the menu's start button.</summary>
         private static void NextLevel(TestGame game, LevelCompletePopupView popup)

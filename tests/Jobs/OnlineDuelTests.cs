@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using Crossword;
 using Enums;
 using Firebase.Messaging;
@@ -23,21 +21,7 @@ namespace Tests.Jobs
     {
         private static readonly HttpClient Http = new HttpClient();
 
-        /// <summary>Runs frames until the condition holds; server answers and pushes take wall-clock time.</summary>
-        internal static bool Until(Func<bool> condition, double seconds = 15)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.Elapsed.TotalSeconds > seconds)
-                {
-                    return false;
-                }
-                Engine.Frame();
-                Thread.Sleep(1);
-            }
-            return true;
-        }
+        internal static bool Until(Func<bool> condition, double seconds = 15) => TestGame.Until(condition, seconds);
 
         /// <summary>A request of another device (or of the test) straight to the server stand-in.</summary>
         internal static JToken Post(TestGame game, string path, object body)

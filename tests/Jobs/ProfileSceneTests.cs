@@ -80,7 +80,7 @@ namespace Tests.Jobs
             using var http = new HttpClient();
             Func<string> serverName = () => (string)JObject.Parse(http.PostAsync(game.Server.BaseUrl + "auth-user",
                 new StringContent(new JObject { ["deviceId"] = SystemInfo.deviceUniqueIdentifier }.ToString())).Result.Content.ReadAsStringAsync().Result)["nickname"];
-            Assert.True(game.RunUntil(() => serverName() == "Zed", 300));
+            Assert.True(game.RunUntil(() => serverName() == "Zed"));
 
             game.Restart();
             Assert.Equal(("Zed", "avatar_3"), (game.Resolve<PlayerProfile>().Name, game.Resolve<PlayerProfile>().AvatarUrl));

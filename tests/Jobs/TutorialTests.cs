@@ -21,7 +21,7 @@ namespace Tests.Jobs
 
         private static LevelCompletePopupView Popup(TestGame game)
         {
-            Assert.True(game.RunUntil(() => TestGame.Find<LevelCompletePopupView>() != null, 1000000));
+            Assert.True(game.RunUntil(() => TestGame.Find<LevelCompletePopupView>() != null));
             Engine.RunFrames(3);
             return TestGame.Find<LevelCompletePopupView>();
         }

@@ -72,7 +72,23 @@ namespace Tests
 
         public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
-        public bool RunUntil(Func<bool> condition, int maxFrames = 900) => Engine.RunUntil(condition, maxFrames);
+        public bool RunUntil(Func<bool> condition, double seconds = 15) => Until(condition, seconds);
+
+        /// <summary>Runs frames until the condition holds; delays, server answers and pushes take wall-clock time.</summary>
+        public static bool Until(Func<bool> condition, double seconds = 15)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.Elapsed.TotalSeconds > seconds)
+                {
+                    return false;
+                }
+                Engine.Frame();
+                System.Threading.Thread.Sleep(1);
+            }
+            return true;
+        }
 
         /// <summary>Presses the wheel's buttons of the word's letters in turn and lifts the finger.</summary>
         public void Swipe(string word)
