@@ -1,4 +1,3 @@
-using System;
 using Interfaces;
 using TMPro;
 using UnityEngine;
@@ -9,26 +8,14 @@ namespace UI.View.Popups
 {
     /// <summary>
     /// End of a single-player or tutorial level: experience, rewards, chapter progress and the
-    /// chapter gift. EnabledEvent is raised when the popup is shown, after the controller has
-    /// attached its handlers.
+    /// chapter gift.
     /// </summary>
-    public class LevelCompletePopupView : BasePopupView, ILevelCompleteView
+    public class LevelCompletePopupView : LevelEndPopupView, ILevelCompleteView
     {
-        [SerializeField] private Button _nextButton;
-        [SerializeField] private Button _dictionaryButton;
-        [SerializeField] private Button _shopButton;
-        [SerializeField] private Button _backButton;
         [SerializeField] private GameObject _nextLevelLabel;
         [SerializeField] private GameObject _mainScreenLabel;
 
-        [SerializeField] private Image _expBar;
-        [SerializeField] private TextMeshProUGUI _levelText;
-        [SerializeField] private GameObject _levelUp;
-        [SerializeField] private TextMeshProUGUI _expRewardText;
-        [SerializeField] private TextMeshProUGUI _coinsText;
-        [SerializeField] private TextMeshProUGUI _bonusWordsText;
         [SerializeField] private TextMeshProUGUI _completedLevelText;
-        [SerializeField] private Image _avatarImage;
 
         [SerializeField] private GameObject _rewardProgress;
         [SerializeField] private Image _rewardProgressBar;
@@ -40,34 +27,6 @@ namespace UI.View.Popups
         [SerializeField] private GameObject _hint2Gift;
         [SerializeField] private GameObject _hint3Gift;
         [SerializeField] private GameObject _coinsGift;
-
-        public event Action NextLevelEvent = () => { };
-        public event Action ShowDictionaryEvent = () => { };
-        public event Action OpenShopEvent = () => { };
-        public event Action RematchEvent = () => { };
-        public event Action EnabledEvent = () => { };
-        public event Action BackPressedEvent = () => { };
-
-        private void Awake()
-        {
-            _nextButton.onClick.AddListener(() => NextLevelEvent());
-            _dictionaryButton.onClick.AddListener(() => ShowDictionaryEvent());
-            _shopButton.onClick.AddListener(() => OpenShopEvent());
-            _backButton.onClick.AddListener(OnBackPressed);
-        }
-
-        /// <summary>
-        /// The back key does what the back button does.
-        /// </summary>
-        public override void ShowPopup(bool state = true)
-        {
-            OnEscape = OnBackPressed;
-            base.ShowPopup(state);
-            if (state)
-            {
-                EnabledEvent();
-            }
-        }
 
         /// <summary>
         /// A single-player level has no rematch.
@@ -86,31 +45,14 @@ namespace UI.View.Popups
             _gift.SetActive(true);
         }
 
-        public void SetExp(float progress)
-        {
-            _expBar.fillAmount = progress;
-        }
-
         public void SetPlayerLevelText(int level)
         {
             _levelText.text = level.ToString();
         }
 
-        public void SetRewardsText(int exp, int coins, int bonusWords)
-        {
-            _expRewardText.text = exp.ToString();
-            _coinsText.text = coins.ToString();
-            _bonusWordsText.text = bonusWords.ToString();
-        }
-
         public void SetLevelCompletedCogratulations(int level)
         {
             _completedLevelText.text = level.ToString();
-        }
-
-        public void SetPlayerAvatar(Sprite sprite)
-        {
-            _avatarImage.sprite = sprite;
         }
 
         /// <summary>
@@ -134,18 +76,6 @@ namespace UI.View.Popups
         {
             _nextLevelLabel.SetActive(false);
             _mainScreenLabel.SetActive(true);
-        }
-
-        public void AnimateChangeExp(bool levelUp, int newLevel, float progress)
-        {
-            _levelUp.SetActive(levelUp);
-            _levelText.text = newLevel.ToString();
-            _expBar.fillAmount = progress;
-        }
-
-        private void OnBackPressed()
-        {
-            BackPressedEvent();
         }
     }
 }

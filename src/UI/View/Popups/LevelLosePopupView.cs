@@ -1,4 +1,3 @@
-using System;
 using Interfaces;
 using TMPro;
 using UnityEngine;
@@ -9,15 +8,11 @@ namespace UI.View.Popups
 {
     /// <summary>
     /// End of a duel, won or lost: both players' levels, avatars and the score, and a rematch
-    /// button for the loser. EnabledEvent is raised when the popup is shown.
+    /// button for the loser.
     /// </summary>
-    public class LevelLosePopupView : BasePopupView, ILevelCompleteView
+    public class LevelLosePopupView : LevelEndPopupView, ILevelCompleteView
     {
-        [SerializeField] private Button _nextButton;
-        [SerializeField] private Button _dictionaryButton;
-        [SerializeField] private Button _shopButton;
         [SerializeField] private Button _rematchButton;
-        [SerializeField] private Button _backButton;
 
         [SerializeField] private GameObject _winContent;
         [SerializeField] private GameObject _loseContent;
@@ -25,43 +20,13 @@ namespace UI.View.Popups
         [SerializeField] private TextMeshProUGUI _descriptionText;
         [SerializeField] private TextMeshProUGUI _scoringText;
 
-        [SerializeField] private Image _expBar;
-        [SerializeField] private TextMeshProUGUI _levelText;
         [SerializeField] private TextMeshProUGUI _otherLevelText;
-        [SerializeField] private GameObject _levelUp;
-        [SerializeField] private TextMeshProUGUI _expRewardText;
-        [SerializeField] private TextMeshProUGUI _coinsText;
-        [SerializeField] private TextMeshProUGUI _bonusWordsText;
-        [SerializeField] private Image _avatarImage;
         [SerializeField] private Image _otherAvatarImage;
 
-        public event Action NextLevelEvent = () => { };
-        public event Action ShowDictionaryEvent = () => { };
-        public event Action OpenShopEvent = () => { };
-        public event Action RematchEvent = () => { };
-        public event Action EnabledEvent = () => { };
-        public event Action BackPressedEvent = () => { };
-
-        private void Awake()
+        protected override void Awake()
         {
-            _nextButton.onClick.AddListener(() => NextLevelEvent());
-            _dictionaryButton.onClick.AddListener(() => ShowDictionaryEvent());
-            _shopButton.onClick.AddListener(() => OpenShopEvent());
-            _rematchButton.onClick.AddListener(() => RematchEvent());
-            _backButton.onClick.AddListener(OnBackPressed);
-        }
-
-        /// <summary>
-        /// The back key does what the back button does.
-        /// </summary>
-        public override void ShowPopup(bool state = true)
-        {
-            OnEscape = OnBackPressed;
-            base.ShowPopup(state);
-            if (state)
-            {
-                EnabledEvent();
-            }
+            base.Awake();
+            _rematchButton.onClick.AddListener(Rematch);
         }
 
         public void DisableRematch()
@@ -93,18 +58,6 @@ namespace UI.View.Popups
             _scoringText.text = text;
         }
 
-        public void SetExp(float progress)
-        {
-            _expBar.fillAmount = progress;
-        }
-
-        public void SetRewardsText(int exp, int coins, int bonusWords)
-        {
-            _expRewardText.text = exp.ToString();
-            _coinsText.text = coins.ToString();
-            _bonusWordsText.text = bonusWords.ToString();
-        }
-
         public void SetTitleText(string text)
         {
             _titleText.text = text;
@@ -115,11 +68,6 @@ namespace UI.View.Popups
             _descriptionText.text = text;
         }
 
-        public void SetPlayerAvatar(Sprite sprite)
-        {
-            _avatarImage.sprite = sprite;
-        }
-
         public void SetOtherPlayerAvatar(Sprite sprite)
         {
             _otherAvatarImage.sprite = sprite;
@@ -128,18 +76,6 @@ namespace UI.View.Popups
         public void ShowRematch(bool state)
         {
             _rematchButton.gameObject.SetActive(state);
-        }
-
-        public void AnimateChangeExp(bool levelUp, int newLevel, float progress)
-        {
-            _levelUp.SetActive(levelUp);
-            _levelText.text = newLevel.ToString();
-            _expBar.fillAmount = progress;
-        }
-
-        private void OnBackPressed()
-        {
-            BackPressedEvent();
         }
     }
 }
