@@ -53,7 +53,8 @@ namespace Host
         private static string Setting(string[] args, string name, string variable)
         {
             int i = Array.IndexOf(args, name);
-            return i >= 0 && i + 1 < args.Length ? args[i + 1] : Environment.GetEnvironmentVariable(variable);
+            string value = i >= 0 && i + 1 < args.Length ? args[i + 1] : Environment.GetEnvironmentVariable(variable);
+            return string.IsNullOrEmpty(value) ? null : value;
         }
 
         // host/data next to Host.csproj, found from the build output folder.

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Enums;
 using Firebase;
 using Models;
-using Crossword.Plugins.AsyncAwaitUtil.Source;
+using Plugins.AsyncAwaitUtil.Source;
 using Services;
 using Signals;
 using UI.Managers;

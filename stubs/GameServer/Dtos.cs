@@ -1,5 +1,5 @@
 // Stand-in for the online game server's wire format: the JSON shapes that the server reads and
-// writes (crossword, game as seen by one player, short answers), written from the shapes alone.
+// writes (crossword, game as seen by one player, short answers).
 using System.Collections.Generic;
 using Newtonsoft.Json;
 

@@ -4,7 +4,8 @@
 // OnPurchaseFailed(product, PaymentDeclined). A restore finds nothing. The store answers at once, on
 // the caller's thread.
 // Stand-in API: StandInBilling.PayNextPurchase() — only a test calls it: the next purchase is then
-// paid (ProcessPurchase with a receipt). Nothing else (no setting, file or data) makes the store pay.
+// paid (ProcessPurchase with a receipt). Nothing else (no setting, file or data) makes the store pay;
+// a payment set before the store initialises is dropped then.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,6 +38,7 @@ namespace UnityEngine.Purchasing
 
         internal static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
+            TakePayment();
             var products = new List<Product>();
             foreach (ProductDefinition definition in builder.ordered)
             {

@@ -1,6 +1,5 @@
 // Stand-in-only API (no Unity counterpart): the player loop and the engine state that the host and tests
-// drive. Frame() is one Unity frame; scenes are build actions registered by the host. See
-// /work/notes/engine-api.md.
+// drive. Frame() is one Unity frame; scenes are build actions registered by the host.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

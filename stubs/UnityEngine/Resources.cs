@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Resources: assets are JSON files under Engine.ResourcesPath
-// (<path>.json). See /work/notes/engine-api.md for the asset and prefab formats.
+// (<path>.json): a ScriptableObject's serialized fields, or a prefab (name, tag, components, field
+// values, children). A component asked for with no file is a blank object carrying it; art is blank.
 using System;
 
 namespace UnityEngine
