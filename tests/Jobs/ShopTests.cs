@@ -81,10 +81,12 @@ namespace Tests.Jobs
         {
             using var game = TestGame.Start();
             var profile = game.Resolve<PlayerProfile>();
+            profile.DailyDate = System.DateTime.UtcNow; // no daily reward popup over the menu
             TestGame.Click(TestGame.Find<GameUIView>(), "_mainMenuButton");
             Assert.True(game.RunUntil(() => TestGame.Find<ProfileView>() != null));
             Assert.True(AppodealAds.Unity.Api.Appodeal.BannerShown);
             var shop = OpenShop(TestGame.Find<ProfileView>(), "_shopButton");
+            Assert.False(AppodealAds.Unity.Api.Appodeal.BannerShown); // a popup without the banner flag hides it
             var tile = shop.GetComponentInChildren<PurchaseAdsItemView>();
 
             TestGame.Click(tile, "m_watchButton");
@@ -93,6 +95,9 @@ namespace Tests.Jobs
             Assert.Equal(profile.Coins.ToString(), Text(shop, "m_coinsText"));
             Assert.Equal(profile.Coins.ToString(), Text(TestGame.Find<ProfileView>(), "_coinsText"));
             Assert.True(tile.Enabled);
+
+            TestGame.Click(shop, "m_closeButton");
+            Assert.True(AppodealAds.Unity.Api.Appodeal.BannerShown);
         }
     }
 }

@@ -87,6 +87,10 @@ namespace UI.Managers
 
         private void SetBannerActive(bool active)
         {
+            if (active)
+                AppodealManager.Instance.ShowBanner();
+            else
+                AppodealManager.Instance.HideBanner();
         }
 
         /// <summary>
