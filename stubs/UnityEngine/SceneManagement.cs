@@ -120,5 +120,10 @@ namespace UnityEngine.SceneManagement
         {
             return Engine.UnloadSceneAsync(scene.m_data);
         }
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
+        {
+            return Engine.UnloadSceneAsync(Engine.LoadedScenes.Find(d => d.m_name == sceneName));
+        }
     }
 }

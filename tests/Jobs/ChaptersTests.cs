@@ -67,6 +67,25 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void TheMainMenuButtonOfALevelPickedInTheChaptersShowsTheMenuAndTheChaptersOpenAgain()
+        {
+            using var game = TestGame.Start();
+            var scenes = game.Resolve<UI.Managers.AppSceneManager>();
+            for (int pass = 0; pass < 2; pass++)
+            {
+                var popup = TapChapter(OpenChapters(game)[0], 0);
+                popup.OnPointerClick(TestGame.Pointer(Levels(popup)[0].gameObject));
+                Assert.True(game.RunUntil(() => TestGame.Find<SelectorController>() != null && TestGame.Find<ChaptersSceneView>() == null));
+
+                TestGame.Click(TestGame.Find<GameUIView>(), "_mainMenuButton");
+                Assert.True(game.RunUntil(() => scenes.GetCurrentSceneType() == ProjectScenes.Menu && TestGame.Find<CurrentProgressView>() != null));
+                Assert.Null(TestGame.Find<GameUIView>());
+                TestGame.Click(TestGame.Find<CurrentProgressView>(), "_startLevelButton");
+                Assert.True(game.RunUntil(() => scenes.GetCurrentSceneType() == ProjectScenes.Game && TestGame.Find<GameUIView>() != null));
+            }
+        }
+
+        [Fact]
         public void LockedLevelsAndChaptersDoNothing()
         {
             using var game = TestGame.Start();

@@ -174,12 +174,13 @@ namespace UI.Controllers
             }
         }
 
-        private void GameUiViewOnLevelSelectorPressed()
+        private async void GameUiViewOnLevelSelectorPressed()
         {
             // The level is closed before leaving the scene, on both the chapters and main menu
             // paths.
             _crosswordController.CloseLevel();
-            SceneManager.LoadSceneAsync("ChaptersScene");
+            await _appSceneManager.DestroyScene();
+            SceneManager.LoadSceneAsync("ChaptersScene", LoadSceneMode.Additive);
         }
 
         private async void GameUiViewOnMainMenuPressed()

@@ -7,6 +7,7 @@ using UI;
 using UI.Managers;
 using UI.View;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Zenject;
 using Crossword;
 using UI.Levels;
@@ -75,6 +76,7 @@ namespace UI.Controllers.Popups
             // The popup closes only after the game scene has finished loading.
             await _appSceneManager.LoadScene(ProjectScenes.Game);
             _selectLevelPopupView.Close();
+            SceneManager.UnloadSceneAsync("ChaptersScene");
         }
 
         /// <summary>
