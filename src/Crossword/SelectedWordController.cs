@@ -25,6 +25,7 @@ namespace Crossword
 
         private bool _isTyping;
         private Tween _starTween;
+        private readonly List<Letter> _flyingLetters = new List<Letter>();
 
         public event Action TypingStartEvent = () => { };
         public event Action TypingFinishEvent = () => { };
@@ -33,9 +34,31 @@ namespace Crossword
         {
             _starTween?.Kill(true);
             _starTween = null;
+            LandFlyingLetters();
             _text.text = string.Empty;
             _panel.SetActive(false);
             _isTyping = false;
+        }
+
+        private void OnDestroy()
+        {
+            LandFlyingLetters();
+        }
+
+        /// <summary>
+        /// The copies go back to the pool with their board (RecycleAll), flying ones too. Their
+        /// flights end here, so that a landing cannot recycle a copy that the next board has spawned.
+        /// </summary>
+        private void LandFlyingLetters()
+        {
+            foreach (var copy in _flyingLetters)
+            {
+                if (copy == null)
+                    continue;
+                copy.Reinit(copy.transform.parent, 0, 0);
+                copy.gameObject.SetActive(false);
+            }
+            _flyingLetters.Clear();
         }
 
         /// <summary>
@@ -99,6 +122,7 @@ namespace Crossword
         private void FlyLetter(char letter, int index, Transform target)
         {
             var copy = PrefabManager.Instance.Spawn<Letter>(PrefabType.AnimatedFlyingLetter, transform);
+            _flyingLetters.Add(copy);
             copy.Reinit(transform, 0, 0);
             copy.SetLetter(letter, Vector2.zero);
             copy.ShowText(true);

@@ -56,6 +56,30 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void ABannerTappedWhileAFoundWordsLettersStillFlyOpensTheNewBoardWholeAndClosed()
+        {
+            using var game = StartOnline();
+            var profile = game.Resolve<PlayerProfile>();
+            profile.DailyDate = System.DateTime.UtcNow; // no daily reward popup on the way through the menu
+            var banner = Find<NotificationPopupView>();
+            string friend = Friend(game);
+            void TapANewInvitesBannerRightAfter(string word)
+            {
+                string invite = (string)Post(game, "create-game", new { uuid = friend, inviteId = profile.UserId })["uuid"];
+                Assert.True(Until(() => banner.IsOpen && Text(banner, "_titleText") == "Player2 made a move"));
+                game.Swipe(word);
+                Assert.True(Until(() => TestGame.Grid().Contains(char.ToUpperInvariant(word[0])))); // a duel's word opens on the server's answer
+                TestGame.Click(banner, "_bannerButton");
+                Assert.True(Until(() => game.Resolve<MultiplayerManager>().GetCurrentOnlineGame()?.GameId == invite));
+                Until(() => false, 1.5); // the word's flights would have landed
+                Assert.Equal(new string('.', 25), TestGame.Grid());
+            }
+
+            TapANewInvitesBannerRightAfter("eat"); // from the solo level, whose scene goes
+            TapANewInvitesBannerRightAfter(profile.CurrentOnlineLevel.Words.First(w => !w.IsBonus).Word); // on the same duel board
+        }
+
+        [Fact]
         public void ListsShowOwnTurnsFirstNewestFirstWithTheWaitingCountAndOpenTheTappedGame()
         {
             using var game = StartOnline();
