@@ -39,9 +39,14 @@ public class AnalyticsManager : IInitializable
 
     private void _unityCallbacksSender_ApplicationFocusChangedEvent(object sender, bool e)
     {
+        if (!e)
+        {
+            return;
+        }
+
         InitializeFB();
         _startTime = DateTime.UtcNow;
-        // Runs on every focus change, so a cold load is reported only until the first pause sets
+        // Runs on every focus gain, so a cold load is reported only until the first pause sets
         // _pauseTime.
         AppStart(_pauseTime == DateTime.MinValue ? LoadType.NEW : LoadType.altTab, OpenBy.icon);
         // A new session starts only after more than 10 seconds away; the first focus always counts
@@ -56,6 +61,11 @@ public class AnalyticsManager : IInitializable
 
     private void _unityCallbacksSender_ApplicationPauseChangedEvent(object sender, bool e)
     {
+        if (!e)
+        {
+            return;
+        }
+
         _pauseTime = DateTime.UtcNow;
         AppInBackground();
         // Play time is added only within 7 days of the first start.
@@ -63,10 +73,10 @@ public class AnalyticsManager : IInitializable
         {
             // Adds the seconds since the last focus; if pause fires twice without a focus between,
             // the same span is counted twice.
-            _playerProfile.SecondOnFirstWeek += (int)(DateTime.UtcNow - _startTime).TotalSeconds;
-            // Once past 36000 seconds, avg_time_7d is sent again on every later pause in the first
-            // week.
-            if (_playerProfile.SecondOnFirstWeek >= 36000) //10 hours
+            int seconds = (int)(DateTime.UtcNow - _startTime).TotalSeconds;
+            _playerProfile.SecondOnFirstWeek += seconds;
+            // avg_time_7d is sent once, on the pause that takes the total to 36000 seconds.
+            if (_playerProfile.SecondOnFirstWeek >= 36000 && _playerProfile.SecondOnFirstWeek - seconds < 36000) //10 hours
             {
                 avg_time_7d();
             }
@@ -400,9 +410,11 @@ public class AnalyticsManager : IInitializable
                 day_one_session_time(_playerProfile.DayOneTime++);
             }
 
-            // Every focus starts another loop while one may still be running, so minutes can be
-            // counted more than once.
-            checkDayOneTime();
+            // A focus starts the minute loop only while none is running.
+            if (!isRepeatt)
+            {
+                checkDayOneTime();
+            }
         }
     }
 

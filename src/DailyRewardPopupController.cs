@@ -32,7 +32,7 @@ public class DailyRewardPopupController : IInitializable
         // popup.
         _playerProfile.DailyDate = DateTime.UtcNow;
 
-        if (DateTime.UtcNow.Date == _playerProfile.FirstStartDate.Date)
+        if (DateTime.UtcNow.Date == _playerProfile.FirstStartDate.Date.AddDays(1))
         {
             analyticsManager.session_2ndDay();
         }

@@ -50,6 +50,7 @@ public class PickerAndroid : AbstractPickerController
         {
             DebugLogger.LogError("Gallery: Not initilized or you`re not have right permisions");
             OnGetImageListPathError();
+            return;
         }
         // Extensions are lowercased before lookup, so ".JPG" also matches.
         HashSet<string> imgExtentions = new HashSet<string>()
@@ -93,6 +94,7 @@ public class PickerAndroid : AbstractPickerController
             DebugLogger.LogError(ex.Message);
             Crashlytics.Log(ex.Message);
             OnGetImageListPathError();
+            return;
         }
 
         OnGetImageListPathComplete(result);

@@ -403,25 +403,27 @@ public class WrapperPlugins : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only called by name from outside C#, not from this file. It runs the stored callback and
-	/// then clears both callbacks.
+	/// Only called by name from outside C#, not from this file. It clears both callbacks and then
+	/// runs the one it took, so that callback may set the next pair.
 	/// </summary>
 	private void OnPermit()
 	{
-		if (WrapperPlugins.permitCallBack != null)
-		{
-			WrapperPlugins.permitCallBack();
-		}
+		Action callBack = WrapperPlugins.permitCallBack;
 		this.ResetCallBacks();
+		if (callBack != null)
+		{
+			callBack();
+		}
 	}
 
 	private void NotPermit()
 	{
-		if (WrapperPlugins.notPermitCallBack != null)
-		{
-			WrapperPlugins.notPermitCallBack();
-		}
+		Action callBack = WrapperPlugins.notPermitCallBack;
 		this.ResetCallBacks();
+		if (callBack != null)
+		{
+			callBack();
+		}
 	}
 
 	private void ResetCallBacks()

@@ -18,10 +18,15 @@ namespace Picker
 		/// </summary>
 		public Action<bool> InitComplete;
 
+		public PickerController()
+		{
+			Awake();
+		}
+
 		protected void Awake()
 		{
 			_handler = new PickerAndroid();
-			if (_handler == null)
+			if (Application.platform != RuntimePlatform.Android)
 			{
 				_handler = new PickerUnsupported();
 			}

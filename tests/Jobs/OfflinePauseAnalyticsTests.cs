@@ -70,6 +70,53 @@ namespace Tests.Jobs
         }
 
         [Fact]
+        public void LosingFocusAndABriefPauseLogOneBackgroundAndOneAppStartInTheSameSession()
+        {
+            using var game = TestGame.Start();
+            var profile = game.Resolve<PlayerProfile>();
+            int sessions = profile.SessionCount, firebase = FirebaseAnalytics.LoggedEvents.Count;
+            Engine.SendApplicationFocus(false);
+            Engine.SendApplicationPause(true);
+            Engine.SendApplicationPause(false);
+            Engine.SendApplicationFocus(true);
+            lock (FirebaseAnalytics.LoggedEvents)
+            {
+                Assert.Equal("app_inBackground app_start", string.Join(" ", FirebaseAnalytics.LoggedEvents.Skip(firebase)
+                    .Select(x => x.Name).Where(n => n.StartsWith("app_") || n == "start_session")));
+            }
+            Assert.Equal(sessions, profile.SessionCount);
+        }
+
+        [Fact]
+        public void TheGalleryListAskedBeforeInitIsAnErrorOnlyAndAfterInitAList()
+        {
+            var picker = new Picker.PickerController { InitComplete = Assert.True };
+            int lists = 0, errors = 0;
+            picker.Subscribe(null, paths => lists++, null, () => errors++);
+            picker.GetAllGalleryImagePaths();
+            Assert.Equal((0, 1), (lists, errors));
+            picker.Initilized();
+            picker.GetAllGalleryImagePaths();
+            Assert.Equal((1, 1), (lists, errors));
+        }
+
+        [Fact]
+        public void APermissionListAnsweredInTurnRunsItsCompletion()
+        {
+            var go = new GameObject("permissions");
+            go.AddComponent<WrapperPlugins>();
+            bool done = false;
+            WrapperPlugins.RequestWritePermission(new List<WrapperPlugins.AndroidPermission>
+                { WrapperPlugins.AndroidPermission.CAMERA, WrapperPlugins.AndroidPermission.RECORD_AUDIO, WrapperPlugins.AndroidPermission.READ_CONTACTS },
+                () => done = true);
+            go.SendMessage("OnPermit", null);
+            go.SendMessage("NotPermit", null);
+            go.SendMessage("OnPermit", null);
+            Assert.True(done);
+            Object.Destroy(go);
+        }
+
+        [Fact]
         public void ALevelStartAShuffleAndAPurchaseTapReachFacebookAndFirebaseWithTheirParameters()
         {
             using var game = TestGame.Start();
