@@ -31,7 +31,10 @@ public class HoorayPopupController: IInitializable
         var worldData = _progressModel.WorldIdBylIndex(_playerProfile.CurrentLevel).Id;
         _popup = _popupManager.GetView<HoorayPopupView>();
         _popup.SetWorldData(string.Format(I2.Loc.LocalizationManager.GetTranslation("main_screen_story_world"), worldData));
-        // Handlers are added on every open and never removed.
+        // The view comes back while it is on top, so its handlers are removed before they are
+        // added again.
+        _popup.OkClickEvent -= OnCloseEvent;
+        _popup.CloseClickEvent -= OnCloseEvent;
         _popup.OkClickEvent += OnCloseEvent;
         _popup.CloseClickEvent += OnCloseEvent;
         _popup.ShowPopup(true);

@@ -17,7 +17,7 @@ public class HoorayPopupView : UIScrollSnapBanner
     private void Awake()
     {
         _okButton.onClick.AddListener(okClickEvent);
-        _closeButton.onClick.AddListener(okClickEvent);
+        _closeButton.onClick.AddListener(closeClickEvent);
     }
 
     /// <summary>

@@ -16,12 +16,14 @@ public class OopsPopupController : IInitializable
         _signalBus.Subscribe<OopsPopupSignal>(OpenPopup);
     }
     /// <summary>
-    /// A handler is added on every open, so the same view can gather duplicate OkClickEvent and
-    /// CloseClickEvent handlers across repeated opens.
+    /// The same view comes back while it is on top, so its handlers are removed before they are
+    /// added again, keeping one of each across repeated opens.
     /// </summary>
     public void OpenPopup()
     {
         _popup = _popupManager.GetView<OopsPopupView>();
+        _popup.OkClickEvent -= OnCloseEvent;
+        _popup.CloseClickEvent -= OnCloseEvent;
         _popup.OkClickEvent += OnCloseEvent;
         _popup.CloseClickEvent += OnCloseEvent;
         _popup.ShowPopup(true);

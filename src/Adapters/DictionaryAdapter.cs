@@ -109,6 +109,13 @@ namespace Adapters
             newOrRecycled.Toggle.group = _toggleGroup;
             newOrRecycled.Toggle.onValueChanged.AddListener(b =>
             {
+                // The group switching the old row off calls this too; only the row switched on
+                // reports its word.
+                if (!b)
+                {
+                    return;
+                }
+
                 // Drawn last among its siblings so the selected row sits on top of its neighbours.
                 newOrRecycled.Toggle.transform.SetAsLastSibling();
                 OnSelectWordEvent(model);

@@ -46,11 +46,10 @@ namespace Crossword
                 PlayerPrefs.Save();
             }
 
+            LoadData();
             // The server URL comes from game parameters on every start, overriding whatever the
             // save file held after LoadData runs.
             _playerProfile.ServerUrl = _gameParams.GameParameters.ServerUrl;
-
-            LoadData();
             _progressModel.Init();
 
             //Application events

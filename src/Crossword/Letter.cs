@@ -197,7 +197,7 @@ namespace Crossword
                 _tweener = null;
             }
 
-            var seq = DOTween.Sequence();
+            var seq = _tweener = DOTween.Sequence();
             seq.Join(transform.DOShakePosition(1.5f, 2f, 10, 90, false, true));
             seq.Join(transform.DOShakeRotation(1.5f, 20f, 10, 90, true));
         }

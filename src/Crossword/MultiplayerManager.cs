@@ -322,6 +322,10 @@ namespace Crossword
             GetCrosswordRequestModel crosswordRequest = _requestFactory.Create<GetCrosswordRequestModel>();
             crosswordRequest.Guid = guid;
             CrosswordModel crosswordModel = await crosswordRequest.GetModelRequest<CrosswordModel>();
+            if (crosswordModel == null)
+            {
+                return null;
+            }
 
             LevelInfo levelInfo = new LevelInfo(crosswordModel);
             _playerProfile.AddOnlineCrossword(guid,levelInfo);
@@ -376,6 +380,11 @@ namespace Crossword
                 LoadActiveGames();
             }
             ActiveGameModel activeGame = await GetGameModel(response.GameId);
+            if (activeGame == null)
+            {
+                _signalBus.Fire<CloseSearchPopupSignal>();
+                return;
+            }
             bool needClosePopup = await LoadOnlineGameCommand(activeGame);
             if (needClosePopup)
             {
@@ -397,10 +406,13 @@ namespace Crossword
             _commandManager.AddCommand(new Command(()=>LoadOnlineGameCommand(model)), "mainMenu");
         }
         /// <summary>
-        /// The only return is true, so callers always close the search popup once loading succeeds.
+        /// The only return is true, so callers always close the search popup, also when the
+        /// crossword could not be loaded and nothing opens.
         /// </summary>
         public async Task<bool> LoadOnlineGameCommand(ActiveGameModel model)
         {
+            bool previousState = State;
+            ActiveGameModel previousGame = _currentActiveGameModel;
             State = true;
             // The game is set as current before the level loads, so its id is already known while
             // the crossword downloads.
@@ -408,6 +420,13 @@ namespace Crossword
             PlayerProfile profile = _playerProfile;
             profile.CurrentOnlineLevel = await LoadCrossword(model.GameId);
             profile = null;
+            if (_playerProfile.CurrentOnlineLevel == null)
+            {
+                // The game shown before, if any, stays current.
+                State = previousState;
+                _currentActiveGameModel = previousGame;
+                return true;
+            }
             // If the game scene is already open, a signal swaps the level instead of loading the
             // scene again.
             if (_appSceneManager.GetCurrentSceneType() == ProjectScenes.Game)
@@ -447,6 +466,11 @@ namespace Crossword
             }
 
             ActiveGameModel activeGame = await GetGameModel(response.GameId);
+            if (activeGame == null)
+            {
+                _signalBus.Fire<CloseSearchPopupSignal>();
+                return null;
+            }
             bool needClosePopup = await LoadOnlineGameCommand(activeGame);
             if (needClosePopup)
             {

@@ -36,17 +36,23 @@ namespace Services
         }
 
         /// <summary>
-        /// async void: an exception from the command is not caught here, so the group would stay
-        /// locked for good.
+        /// async void: an exception from the command is not caught here, but the group's lock is
+        /// released all the same.
         /// </summary>
         private async void InvokeCommand(ICommand command, string @group)
         {
             // The lock is set before the await, so the group stays busy until the command's task
             // completes.
             _commandLocksList.Add(group);
-            await command.Invoke();
-            Debug.LogError("task complete?");
-            _commandLocksList.Remove(group);
+            try
+            {
+                await command.Invoke();
+                Debug.LogError("task complete?");
+            }
+            finally
+            {
+                _commandLocksList.Remove(group);
+            }
         }
 
         /// <summary>

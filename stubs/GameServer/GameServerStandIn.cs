@@ -46,6 +46,9 @@ namespace GameServer
         /// <summary>How long the bot waits before it answers a player's turn.</summary>
         public TimeSpan BotReplyDelay { get; set; } = TimeSpan.FromSeconds(0.5);
 
+        /// <summary>A request path answered with an error, as a server down for that request; null for none.</summary>
+        public string FailingPath { get; set; }
+
         private GameServerStandIn()
         {
             using (Stream stream = typeof(GameServerStandIn).Assembly.GetManifestResourceStream("GameServer.crosswords.json"))
@@ -183,6 +186,10 @@ namespace GameServer
 
         private object Dispatch(string path, JObject request, List<KeyValuePair<string, string>> pushes)
         {
+            if (path == FailingPath)
+            {
+                throw new ApiError(503, "unavailable");
+            }
             switch (path)
             {
                 case "auth-user":

@@ -15,7 +15,7 @@ namespace Tests.Jobs
 {
     public class ChaptersTests
     {
-        private static WorldView[] OpenChapters(TestGame game)
+        internal static WorldView[] OpenChapters(TestGame game)
         {
             TestGame.Click(TestGame.Find<GameUIView>(), "_levelSelectorButton");
             Assert.True(game.RunUntil(() => TestGame.Find<ChaptersSceneView>() != null));
@@ -23,14 +23,14 @@ namespace Tests.Jobs
             return TestGame.Find<ChaptersSceneView>().GetComponentsInChildren<WorldView>();
         }
 
-        private static SelectLevelPopupView TapChapter(WorldView world, int chapter)
+        internal static SelectLevelPopupView TapChapter(WorldView world, int chapter)
         {
             world.OnPointerClick(TestGame.Pointer(world.GetComponentsInChildren<ChapterView>()[chapter].gameObject));
             Engine.RunFrames(2);
             return TestGame.Find<SelectLevelPopupView>();
         }
 
-        private static UiLevel[] Levels(SelectLevelPopupView popup) => popup.GetComponentsInChildren<UiLevel>();
+        internal static UiLevel[] Levels(SelectLevelPopupView popup) => popup.GetComponentsInChildren<UiLevel>();
 
         /// <summary>Each level's label and the letters shown under it.</summary>
         private static string Shown(SelectLevelPopupView popup) => string.Join(",", Levels(popup).Select(l =>

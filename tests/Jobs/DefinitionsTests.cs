@@ -49,7 +49,10 @@ namespace Tests.Jobs
             TestGame.Click(gameUi, "_definitionsButton");
             Assert.Equal("<sprite=0>At*,Eat", Words(Popup()));
             Assert.Equal("At: 1. (preposition) Used to show the place or time where something happens.\n\r" + Powered("Game dictionary"), Selected(Popup()));
+            var reported = new System.Collections.Generic.List<string>();
+            TestGame.Field<Adapters.DictionaryAdapter>(Popup(), "_dictionaryAdapter").SelectWordEvent += (sender, word) => reported.Add(word);
             Rows(Popup())[1].isOn = true;
+            Assert.Equal(new[] { "eat" }, reported);
             Assert.Equal("<sprite=0>At,Eat*", Words(Popup()));
             Assert.Equal("Eat: 1. (verb) To take food into the mouth, chew it and swallow it.\n\r" + Powered("Game dictionary"), Selected(Popup()));
             Close();
@@ -94,7 +97,7 @@ namespace Tests.Jobs
             TapCell(5);
 
             Assert.Equal("Tea: 1. (noun) A hot drink made by pouring boiling water on dried leaves.\n\r"
-                         + "2. (noun) A light meal eaten in the afternoon.\n\r" + Powered("Game dictionary")
+                         + "2. (noun) A light meal eaten in the afternoon.\n\r" + Powered("Game dictionary") + "\n\r"
                          + "3. (verb) To drink tea.\n\r" + Powered("Word notes"), Selected(Popup()));
         }
     }

@@ -55,6 +55,11 @@ namespace Tests.Jobs
             TestGame.Click(header, "_shopButton");
             Assert.IsType<ShopPopupView>(game.Resolve<PopupManager>().GetCurrentPopupView);
             game.Resolve<PopupManager>().CloseAll();
+            // A popup opened by its resource name (the escape window's way) is a copy in the popup layer.
+            var byName = game.Resolve<PopupManager>().OpenWindow("OopsPopupView");
+            Assert.Same(game.Resolve<PopupManager>().transform, byName.transform.parent);
+            byName.Close();
+            Assert.Equal(0, game.Resolve<PopupManager>().GetOpenedWindowsCount());
 
             TestGame.Click(progress, "_startLevelButton");
             Assert.True(game.RunUntil(() => game.Resolve<AppSceneManager>().GetCurrentSceneType() == ProjectScenes.Game));

@@ -60,9 +60,12 @@ namespace Tests.Jobs
         }
 
         /// <summary>Menu, "play online", "random player": the duel with the bot (the second crossword) opens.</summary>
-        private static ActiveGameModel StartBotDuel(TestGame game)
+        private static ActiveGameModel StartBotDuel(TestGame game, bool fromGame = true)
         {
-            ToMenu(game);
+            if (fromGame)
+            {
+                ToMenu(game);
+            }
             TestGame.Click(TestGame.Find<MainScreenView>(), "_playWithBotButton");
             TestGame.Field<UnityEngine.UI.Button>(TestGame.Find<NewNetworkGamePopupView>(), "_randomPlayerButton").onClick.Invoke();
             bool searched = false;
@@ -149,6 +152,29 @@ namespace Tests.Jobs
             Assert.Equal(2, status["answeredWords"].Count());
             Assert.Equal(CellsOf(game, status["answeredWords"].Select(w => (string)w)), OpenCells());
             Assert.Equal(status["rivalScore"].ToString(), Text(TestGame.Find<GameUIView>(), "_otherPlayerScoreText"));
+        }
+
+        [Fact]
+        public void ABotDuelWhoseStatusOrCrosswordFailsClosesTheSearchAndLeavesTheMenuReadyForTheNext()
+        {
+            using var game = StartOnline();
+            ToMenu(game);
+            foreach (string failing in new[] { "game-status", "get-crossword" })
+            {
+                game.Server.FailingPath = failing;
+                TestGame.Click(TestGame.Find<MainScreenView>(), "_playWithBotButton");
+                TestGame.Field<UnityEngine.UI.Button>(TestGame.Find<NewNetworkGamePopupView>(), "_randomPlayerButton").onClick.Invoke();
+                bool searched = false;
+                Assert.True(Until(() => (searched |= TestGame.Find<SearchPopupView>() != null) && TestGame.Find<SearchPopupView>() == null));
+                Engine.RunFrames(10);
+                Assert.Equal((ProjectScenes.Menu, false, null), (game.Resolve<AppSceneManager>().GetCurrentSceneType(), game.Resolve<MultiplayerManager>().State, Current(game)));
+            }
+            game.Server.FailingPath = null;
+
+            // A queued command that fails (a scene load, say) leaves its group free for the next.
+            game.Resolve<Services.CommandManager>().AddCommand(new Services.Command(() => System.Threading.Tasks.Task.FromException(new InvalidOperationException("load failed"))), "mainMenu");
+            Engine.RunFrames(3);
+            Assert.Equal("Bot", StartBotDuel(game, fromGame: false).OtherPlayerName);
         }
 
         [Fact]

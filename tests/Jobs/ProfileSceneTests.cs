@@ -39,6 +39,10 @@ namespace Tests.Jobs
             var profile = game.Resolve<PlayerProfile>();
             profile.Level = 3;
             profile.SoundsEnabled = false;
+            // The chapters screen's header controller, gone once a level is picked there, hears of no later change.
+            var chapter = ChaptersTests.TapChapter(ChaptersTests.OpenChapters(game)[0], 0);
+            chapter.OnPointerClick(TestGame.Pointer(ChaptersTests.Levels(chapter)[0].gameObject));
+            Assert.True(game.RunUntil(() => TestGame.Find<GameUIView>() != null && TestGame.Find<ChaptersSceneView>() == null));
             var view = OpenProfile(game);
             Assert.Equal(profile.Name, NameInput(view).text);
             Assert.Equal("3", TestGame.Field<TMP_Text>(view, "_levelText").text);
@@ -81,6 +85,8 @@ namespace Tests.Jobs
             Func<string> serverName = () => (string)JObject.Parse(http.PostAsync(game.Server.BaseUrl + "auth-user",
                 new StringContent(new JObject { ["deviceId"] = SystemInfo.deviceUniqueIdentifier }.ToString())).Result.Content.ReadAsStringAsync().Result)["nickname"];
             Assert.True(game.RunUntil(() => serverName() == "Zed"));
+            Assert.Single(TestGame.Field<Delegate>(game.Resolve<MultiplayerManager>(), "ProfileUpdateEvent").GetInvocationList(),
+                handler => handler.Target is UI.Controllers.ProfileController);
 
             game.Restart();
             Assert.Equal(("Zed", "avatar_3"), (game.Resolve<PlayerProfile>().Name, game.Resolve<PlayerProfile>().AvatarUrl));

@@ -24,10 +24,12 @@ namespace Tests.Jobs
             var profile = game.Resolve<PlayerProfile>();
             profile.SetTutorialFinished(profile.CurrentLevel);
             profile.Coins = 77;
+            profile.ServerUrl = "https://old-server.example/";
             game.Restart();
 
             Assert.True(game.Resolve<PlayerProfile>().TutorialFinished);
             Assert.Equal(77, game.Resolve<PlayerProfile>().Coins);
+            Assert.Equal(game.Resolve<GameParamsScriptableObject>().GameParameters.ServerUrl, game.Resolve<PlayerProfile>().ServerUrl);
             Assert.Equal(ProjectScenes.Game, game.Resolve<AppSceneManager>().GetCurrentSceneType());
             Assert.IsType<CrosswordController>(Controller());
         }

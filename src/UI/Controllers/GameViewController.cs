@@ -44,6 +44,7 @@ namespace UI.Controllers
         /// instead of acting as a normal click.
         /// </summary>
         private bool _targetMode;
+        private int _playerTurnEventsCount;
 
         public void Initialize()
         {
@@ -142,6 +143,7 @@ namespace UI.Controllers
         private async void CrosswordControllerOnPlayerTurnEvent(bool state, bool gameFinished)
         {
             Debug.LogError("on player turn event");
+            int playerTurnEvent = ++_playerTurnEventsCount;
             // Ends any letter drag in progress so a swipe does not carry across a turn change.
             _selectorController.OnEndDrag(null);
             _gameUiView.SetTooltipText(state
@@ -160,9 +162,10 @@ namespace UI.Controllers
             if (!state)
             {
                 // After this 1500 ms delay the scene may have been destroyed. OnSceneDestroy sets
-                // _gameUiView to null, which is why it is checked before use.
+                // _gameUiView to null, which is why it is checked before use; a later turn event
+                // decides the panel itself.
                 await Task.Delay(1500);
-                if (_gameUiView != null)
+                if (_gameUiView != null && playerTurnEvent == _playerTurnEventsCount)
                 {
                     _gameUiView.ShowPvpAdapter(true);
                 }

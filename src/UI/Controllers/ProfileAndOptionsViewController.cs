@@ -195,6 +195,7 @@ namespace UI.Controllers
             _profileSceneView.RestorePurchasesButtonTapEvent -= ProfileSceneViewOnRestorePurchasesButtonTapEvent;
             _profileSceneView.EditFinishedEvent -= ProfileSceneViewOnEditFinishedEvent;
             _profileSceneView.EditButtonTapEvent -= ProfileSceneViewOnEditButtonTapEvent;
+            _profileSceneView.AvatarTapEvent -= ProfileSceneViewOnAvatarTapEvent;
 
             // Must match the subscription in Initialize, otherwise InitView would keep running
             // against a destroyed view.

@@ -60,6 +60,7 @@ namespace UI.Controllers
 
             _dataManager.CoinsCountChanged -= UpdateProfile;
             _dataManager.ExpCountChanged -= UpdateProfile;
+            _multiplayerManager.ProfileUpdateEvent -= UpdateProfile;
         }
 
         private void UpdateProfile()

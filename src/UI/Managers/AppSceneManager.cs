@@ -102,8 +102,8 @@ namespace UI.Managers
         }
 
         /// <summary>
-        /// Reloads the current scene in the default single mode, which replaces every loaded scene;
-        /// controllers below the popped one stay on the stack.
+        /// Reloads the current scene in the default single mode, which replaces every loaded scene,
+        /// so the controllers below the popped one are destroyed with their scenes.
         /// </summary>
         public async Task Restart()
         {
@@ -111,6 +111,10 @@ namespace UI.Managers
                 _scenesControllers.Pop();
             int currentScene = currentBaseSceneController.GetSceneId;
             currentBaseSceneController.OnSceneDestroy();
+            while (_scenesControllers.Count > 0)
+            {
+                _scenesControllers.Pop().OnSceneDestroy();
+            }
             await SceneManager.LoadSceneAsync(currentScene);
         }
     }

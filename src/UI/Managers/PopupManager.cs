@@ -184,7 +184,8 @@ namespace UI.Managers
         public BasePopupView OpenWindow(string resourceNameWindow)
         {
             // The name is relative to Popups/ inside a Resources folder.
-            BasePopupView cachedWindow = Resources.Load<BasePopupView>(RESOURCE_FOLDER + resourceNameWindow);
+            BasePopupView cachedWindow = _popupFactory.Create(RESOURCE_FOLDER + resourceNameWindow);
+            cachedWindow.transform.SetParent(transform, false);
             return Push(cachedWindow);
         }
 

@@ -239,9 +239,10 @@ namespace UI.Controllers.Popups
 
         private void LevelCompleteViewOnRematchEvent()
         {
-            if (_pveLevelInfo != null)
+            // The rematch belongs to the duel just ended, whose level DataManager holds.
+            if (_dataManager.SelectedLevel != null)
             {
-                _analyticsManager.tap_rematch(_pveLevelInfo.LevelId, _pveLevelInfo.Checksum);
+                _analyticsManager.tap_rematch(_dataManager.SelectedLevel.LevelId, _dataManager.SelectedLevel.Checksum);
             }
 
             // Disabled first so repeated taps do not send several rematch requests.

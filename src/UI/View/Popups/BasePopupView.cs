@@ -66,6 +66,14 @@ namespace UI.View.Popups
             {
                 return _container.InstantiatePrefabResourceForComponent<T>(RESOURCE_FOLDER + typeof(T).Name);
             }
+
+            /// <summary>
+            /// A popup by its resource path, for callers that know only its name.
+            /// </summary>
+            public BasePopupView Create(string resourcePath)
+            {
+                return _container.InstantiatePrefabResourceForComponent<BasePopupView>(resourcePath);
+            }
         }
     }
 }

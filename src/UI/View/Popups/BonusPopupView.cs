@@ -45,6 +45,7 @@ namespace UI.View.Popups
         {
             foreach (var pair in m_elements)
             {
+                pair.Value.OnClicked -= OnWordClickedHandler;
                 m_elemPool.Despawn(pair.Value);
             }
             
@@ -81,7 +82,7 @@ namespace UI.View.Popups
 
             var rect = m_container.transform as RectTransform;
             rect.sizeDelta = new Vector2(rect.sizeDelta.x,
-                containerSize + (m_elements.Count - 1) * m_container.spacing);
+                containerSize + Mathf.Max(0, m_elements.Count - 1) * m_container.spacing);
         }
         
         private void OnCloseClicked()

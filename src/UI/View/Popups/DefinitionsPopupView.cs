@@ -163,6 +163,12 @@ using Zenject;
             int idx = 1;
             foreach (var i in dir)
             {
+                // Each source after the first starts on a new line under the previous one's line.
+                if (idx > 1)
+                {
+                    outString += "\n\r";
+                }
+
                 foreach (var j in i.Value)
                 {
                     foreach (var m in j.Value)
