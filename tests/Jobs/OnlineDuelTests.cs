@@ -59,18 +59,20 @@ namespace Tests.Jobs
             return game;
         }
 
-        /// <summary>Menu, "play online", "random player": the duel with the bot (the second crossword) opens.</summary>
-        private static ActiveGameModel StartBotDuel(TestGame game, bool fromGame = true)
+        /// <summary>In the menu, "play online", "random player": true once the search popup has come and gone and then holds.</summary>
+        private static bool SearchForTheBot(Func<bool> then)
         {
-            if (fromGame)
-            {
-                ToMenu(game);
-            }
             TestGame.Click(TestGame.Find<MainScreenView>(), "_playWithBotButton");
             TestGame.Field<UnityEngine.UI.Button>(TestGame.Find<NewNetworkGamePopupView>(), "_randomPlayerButton").onClick.Invoke();
             bool searched = false;
-            Assert.True(Until(() => (searched |= TestGame.Find<SearchPopupView>() != null) && Board() is MultiplayerCrosswordController
-                && TestGame.Find<SearchPopupView>() == null));
+            return Until(() => (searched |= TestGame.Find<SearchPopupView>() != null) && then() && TestGame.Find<SearchPopupView>() == null);
+        }
+
+        /// <summary>Menu, "play online", "random player": the duel with the bot (the second crossword) opens.</summary>
+        private static ActiveGameModel StartBotDuel(TestGame game)
+        {
+            ToMenu(game);
+            Assert.True(SearchForTheBot(() => Board() is MultiplayerCrosswordController));
             Engine.RunFrames(10);
             return Current(game);
         }
@@ -162,10 +164,7 @@ namespace Tests.Jobs
             foreach (string failing in new[] { "game-status", "get-crossword" })
             {
                 game.Server.FailingPath = failing;
-                TestGame.Click(TestGame.Find<MainScreenView>(), "_playWithBotButton");
-                TestGame.Field<UnityEngine.UI.Button>(TestGame.Find<NewNetworkGamePopupView>(), "_randomPlayerButton").onClick.Invoke();
-                bool searched = false;
-                Assert.True(Until(() => (searched |= TestGame.Find<SearchPopupView>() != null) && TestGame.Find<SearchPopupView>() == null));
+                Assert.True(SearchForTheBot(() => true));
                 Engine.RunFrames(10);
                 Assert.Equal((ProjectScenes.Menu, false, null), (game.Resolve<AppSceneManager>().GetCurrentSceneType(), game.Resolve<MultiplayerManager>().State, Current(game)));
             }
@@ -174,7 +173,8 @@ namespace Tests.Jobs
             // A queued command that fails (a scene load, say) leaves its group free for the next.
             game.Resolve<Services.CommandManager>().AddCommand(new Services.Command(() => System.Threading.Tasks.Task.FromException(new InvalidOperationException("load failed"))), "mainMenu");
             Engine.RunFrames(3);
-            Assert.Equal("Bot", StartBotDuel(game, fromGame: false).OtherPlayerName);
+            Assert.True(SearchForTheBot(() => Board() is MultiplayerCrosswordController));
+            Assert.Equal("Bot", Current(game).OtherPlayerName);
         }
 
         [Fact]
