@@ -42,7 +42,7 @@ public class NotificationPopupController : IInitializable
         var model = _currentSignal.gameModel;
         // Only a PvP board switches games in place; a solo level is left first, as the game
         // screen's list does.
-        if (!_multiplayerManager.State)
+        if (!_multiplayerManager.IsOnlineGameOpen)
             await _appSceneManager.DestroyScene();
         await _multiplayerManager.LoadOnlineGameCommand(model);
     }

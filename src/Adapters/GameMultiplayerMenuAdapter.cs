@@ -144,9 +144,9 @@ namespace Adapters
                 {
                     if (_internetManager.CheckInternetConnection())
                     {
-                        // When State is set the game opens in place; otherwise the scene is torn
+                        // When IsOnlineGameOpen is set the game opens in place; otherwise the scene is torn
                         // down first and the game is loaded by command.
-                        if (_multiplayerManager.State)
+                        if (_multiplayerManager.IsOnlineGameOpen)
                         {
                             _popupManager.FadeIn(async () =>
                             {

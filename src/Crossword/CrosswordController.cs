@@ -27,7 +27,7 @@ namespace Crossword
         public event EventHandler<WordInfo> WordFoundEvent = (a, b) => {};
         public event Action<List<string>> ShowDefinitions = (infos) => {};
 
-        public event Action<bool, bool> PlayerTurnEvent = (b, gameState) => {};
+        public event Action<bool, bool> PlayerTurnEvent = (isPlayerTurn, gameFinished) => {};
         
         
         [Inject] protected DataManager m_dataManager;
@@ -643,8 +643,8 @@ namespace Crossword
         {
             // Throws for a cell in no word, since only word cells are keys; only collected words
             // are shown.
-            var word = _crosswordsLettersDictionary[letter].Where(p => _collectedWords.Contains(p.Word)).Select(p=>p.Word).ToList();
-            OnShowDefinitions(word);
+            var words = _crosswordsLettersDictionary[letter].Where(p => _collectedWords.Contains(p.Word)).Select(p=>p.Word).ToList();
+            OnShowDefinitions(words);
         }
 
         private void OnShowDefinitions(List<string> words)
@@ -678,7 +678,7 @@ namespace Crossword
 
             _gameUiView.SetLevelFinishedUiState();
 
-            var args = new Signals.LevelCompletedSignal()
+            return new Signals.LevelCompletedSignal()
             {
                 GameType = Enums.GameType.Pve,
                 LevelExp = exp,
@@ -687,9 +687,6 @@ namespace Crossword
                 CrosswordsWordsDictionary = m_words.ToDictionary(p => p.Key, v => v.Value),
                 CollectedWords = _collectedWords.ToList(),
             };
-
-            
-            return args;
         }
 
         protected virtual void OnLevelCompleted()
@@ -715,9 +712,9 @@ namespace Crossword
             _targetLetter = letter;
         }
         
-        protected void OnPlayerTurnEvent(bool b, bool state)
+        protected void OnPlayerTurnEvent(bool isPlayerTurn, bool gameFinished)
         {
-            PlayerTurnEvent?.Invoke(b,state);
+            PlayerTurnEvent?.Invoke(isPlayerTurn,gameFinished);
         }
 
         protected virtual void OnBonusWordOpenedEvent()

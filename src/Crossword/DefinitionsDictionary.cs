@@ -51,7 +51,6 @@ namespace Crossword
 
             // Unknown words get a placeholder definition; it is not stored, so each call builds a
             // new one.
-            var word_ = word;
             var models = new List<DefinitionModel>();
             models.Add(new DefinitionModel()
             {
@@ -62,7 +61,7 @@ namespace Crossword
                     Name = "verb"
                 }
             });
-            return new DefinitionsModel(word_, models);
+            return new DefinitionsModel(word, models);
         }
     }
 }

@@ -22,8 +22,8 @@ namespace Crossword
         /// Returns a UseBoosterResponses value such as NotEnoughCoins, and CheckBoosterAvailable
         /// can be asked beforehand.
         /// </summary>
-        UseBoosterResponses UseBooster(BoostersType targetHint);
-        bool CheckBoosterAvailable(BoostersType targetHint);
+        UseBoosterResponses UseBooster(BoostersType type);
+        bool CheckBoosterAvailable(BoostersType type);
         void StartNewGame();
         bool IsPlayerTurn { get; }
         event Action BonusWordOpenedEvent;

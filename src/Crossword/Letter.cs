@@ -29,9 +29,9 @@ namespace Crossword
             get { return m_text.text; }
         }
 
-        public bool IsBonus
+        public bool IsGolden
         {
-            get { return _isBonus; }
+            get { return _isGolden; }
         }
 
         public bool IsHintOpened
@@ -44,7 +44,7 @@ namespace Crossword
         private Vector2 _coords;
         private bool m_isEmpty = true;
         private bool m_isShown;
-        private bool _isBonus;
+        private bool _isGolden;
         private bool _isHintOpened;
         private Vector2 m_gridPos;
         public Vector2 GridPos => m_gridPos;
@@ -76,7 +76,7 @@ namespace Crossword
             EnableLayoutElement(false);
             transform.localScale = Vector3.one;
             m_isEmpty = true;
-            _isBonus = false;
+            _isGolden = false;
             m_isShown = false;
             _isHintOpened = false;
             _border.SetActive(false);
@@ -116,16 +116,16 @@ namespace Crossword
             _layoutElement.enabled = state;
         }
 
-        public void SetLetter(char letter, Vector2 coords, bool isBonus = false)
+        public void SetLetter(char letter, Vector2 coords, bool isGolden = false)
         {
             m_text.text = letter.ToString();
             _coords = coords;
             m_background.gameObject.SetActive(true);
             m_background.color = m_defaultColor;
             ShowBorder(false);
-            _isBonus = isBonus;
+            _isGolden = isGolden;
 
-            if (isBonus)
+            if (isGolden)
             {
                 SetCoin();
             }
@@ -238,7 +238,7 @@ namespace Crossword
 
         public override string ToString()
         {
-            return "letter " + Text + " is Opened: " + IsOpened + " isGolden: " + _isBonus + "position = " +
+            return "letter " + Text + " is Opened: " + IsOpened + " isGolden: " + _isGolden + "position = " +
                    _coords;
         }
 
@@ -262,7 +262,7 @@ namespace Crossword
                 SetSpecial();
             }
 
-            if (_isBonus)
+            if (_isGolden)
             {
                 SetCoin();
             }
@@ -283,13 +283,13 @@ namespace Crossword
             _x3NodeTwo.SetActive(false);
             _x3NodeThree.SetActive(false);
 
-            // Only one of the three x3 variants is shown: hinted wins over bonus, bonus over
+            // Only one of the three x3 variants is shown: hinted wins over golden, golden over
             // plain.
             if (_isHintOpened)
             {
                 _x3NodeThree.SetActive(true);
             }
-            else if (_isBonus)
+            else if (_isGolden)
             {
                 _x3NodeTwo.SetActive(true);
                 SetCoin();
@@ -341,7 +341,7 @@ namespace Crossword
             _x3NodeTwo.SetActive(false);
             _x3NodeThree.SetActive(false);
             _hasSpecialElement = false;
-            if (_isBonus)
+            if (_isGolden)
             {
                 SetCoin();
             }
@@ -393,9 +393,9 @@ namespace Crossword
             seq.SetDelay(delay);
         }
 
-        public void TextColor(Color black)
+        public void TextColor(Color color)
         {
-            m_text.color = black;
+            m_text.color = color;
         }
 
         public void SetBgColorFinished()

@@ -30,8 +30,7 @@ namespace Crossword
         {
             _uiLineRenderer.enabled = true;
             _pointList.Clear();
-            var sortedPoints = points;
-            foreach (var point in sortedPoints)
+            foreach (var point in points)
             {
                 _pointList.Add(new Vector2(point.transform.localPosition.x, point.transform.localPosition.y));
             }

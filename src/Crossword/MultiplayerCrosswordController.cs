@@ -67,8 +67,8 @@ namespace Crossword
                 if (_multiplayerManager.GetCurrentOnlineGame().IsPlayerTurn)
                 {
                     // A state starting with "F" is treated as finished throughout this controller.
-                    OnPlayerTurnEvent(IsPlayerTurn, _multiplayerManager.GetCurrentOnlineGame().State.StartsWith("F"));
-                    if (IsPlayerTurn && !_multiplayerManager.GetCurrentOnlineGame().State.StartsWith("F"))
+                    OnPlayerTurnEvent(IsPlayerTurn, _multiplayerManager.GetCurrentOnlineGame().IsFinished);
+                    if (IsPlayerTurn && !_multiplayerManager.GetCurrentOnlineGame().IsFinished)
                     {
                         _gameUiView.SetPvpTurnActive();
                     }
@@ -101,12 +101,12 @@ namespace Crossword
             OnPlayerTurnEvent(IsPlayerTurn, true);
             if (_multiplayerManager.GetCurrentOnlineGame() != null)
             {
-                if (IsPlayerTurn && !_multiplayerManager.GetCurrentOnlineGame().State.StartsWith("F"))
+                if (IsPlayerTurn && !_multiplayerManager.GetCurrentOnlineGame().IsFinished)
                 {
                     _gameUiView.SetPvpTurnActive();
                 }
 
-                if (!IsPlayerTurn && !_multiplayerManager.GetCurrentOnlineGame().State.StartsWith("F"))
+                if (!IsPlayerTurn && !_multiplayerManager.GetCurrentOnlineGame().IsFinished)
                 {
                     _gameUiView.SetPvpTurnFinished();
                 }
@@ -157,7 +157,7 @@ namespace Crossword
 
             // Reporting completion happens only for finished states. Otherwise the round
             // continues.
-            if (!model.State.StartsWith("F"))
+            if (!model.IsFinished)
             {
                 return;
             }
@@ -233,26 +233,12 @@ namespace Crossword
 
         protected override async void LoadCurrentLevelSave()
         {
-            Letter letter;
-            Letter[,] letters;
-
-            int lettersRows;
-            int lettersColls;
-
-            letters = m_lettersCrossword;
-            lettersRows = letters.GetLength(0);
-            lettersColls = letters.GetLength(1);
-
-            for (int i = 0; i < lettersRows; i++)
+            foreach (Letter letter in m_lettersCrossword)
             {
-                for (int j = 0; j < lettersColls; j++)
-                {
-                    letter = letters[i, j];
-                    // Every letter is cleared first, so the board shows only the server's opened
-                    // words, the marked letter and the saved hints, with nothing left over from an
-                    // earlier state.
-                    letter.Reset();
-                }
+                // Every letter is cleared first, so the board shows only the server's opened
+                // words, the marked letter and the saved hints, with nothing left over from an
+                // earlier state.
+                letter.Reset();
             }
             // The collected words are replaced with the server's list, and local-only entries are
             // discarded.
@@ -260,7 +246,7 @@ namespace Crossword
             OpenWords();
             if (_multiplayerManager.GetCurrentOnlineGame().ButterflyPosition != null)
             {
-                // X indexes the row dimension and Y the column dimension of m_lettersCrossword.
+                // X is the column and Y the row, matching the order of m_lettersCrossword.
                 SetSpecial(m_lettersCrossword[_multiplayerManager.GetCurrentOnlineGame().ButterflyPosition.X, _multiplayerManager.GetCurrentOnlineGame().ButterflyPosition.Y]);
             }
 
@@ -277,12 +263,12 @@ namespace Crossword
 
         private void OpenWords()
         {
-            foreach (string openWordsKey in _collectedWords)
+            foreach (string word in _collectedWords)
             {
-                if (m_words[openWordsKey].IsBonus)
+                if (m_words[word].IsBonus)
                     continue;
 
-                List<Letter> list = GetLettersForWord(openWordsKey);
+                List<Letter> list = GetLettersForWord(word);
                 foreach (Letter item in list)
                 {
                     item.OpenLetterSilent();

@@ -64,7 +64,7 @@ namespace Crossword
             _signalBus.Subscribe<NotificationPopupSignal>(OpenGameFromNotification);
             if (Application.isEditor)
             {
-                _signalBus.Subscribe<TestRequestSignal>(Callback);
+                _signalBus.Subscribe<TestRequestSignal>(OnTestRequest);
             }
             FirebaseToken = _playerProfile.FirebaseToken;
         }
@@ -120,7 +120,7 @@ namespace Crossword
         {
             // The list is seeded from the profile copy before sign-in, so stored matches are shown
             // before the server answers.
-            _playerProfile.OnlineGamesList?.ForEach(AddActiveGamePredicate);
+            _playerProfile.OnlineGamesList?.ForEach(AddActiveGame);
             await PlayerAuth();
         }
 
@@ -135,8 +135,8 @@ namespace Crossword
                 return;
             }
             
-            // A game that is not in the list and whose State starts with "F" is not added.
-            if (_onlineGamesList.TrueForAll(p=>p.GameId!=e.GameId) && e.State.StartsWith("F"))
+            // A finished game that is not in the list is not added.
+            if (_onlineGamesList.TrueForAll(p=>p.GameId!=e.GameId) && e.IsFinished)
             {
                 return;
             }
@@ -148,12 +148,12 @@ namespace Crossword
             UpdateGameList(listToUpdate, false);
         }
 
-        private void AddActiveGamePredicate(ActiveGameModel p)
+        private void AddActiveGame(ActiveGameModel p)
         {
             _onlineGamesList.Add(p);
         }
 
-        private void Callback(TestRequestSignal obj)
+        private void OnTestRequest(TestRequestSignal obj)
         {
             // Sends a fixed token through the normal token handler.
             FirebaseManagerOnFirebaseTokenRecievedEvent(this, "UnityDeveloper2");
@@ -255,7 +255,7 @@ namespace Crossword
             Debug.LogError(response);
         }
 
-        public bool State { get; private set; }
+        public bool IsOnlineGameOpen { get; private set; }
 
         public async void MakeTurn(string word, Action<PlayerTurnResponse> action, bool isGolden = false)
         {
@@ -411,19 +411,17 @@ namespace Crossword
         /// </summary>
         public async Task<bool> LoadOnlineGameCommand(ActiveGameModel model)
         {
-            bool previousState = State;
+            bool previousState = IsOnlineGameOpen;
             ActiveGameModel previousGame = _currentActiveGameModel;
-            State = true;
+            IsOnlineGameOpen = true;
             // The game is set as current before the level loads, so its id is already known while
             // the crossword downloads.
             _currentActiveGameModel = model;
-            PlayerProfile profile = _playerProfile;
-            profile.CurrentOnlineLevel = await LoadCrossword(model.GameId);
-            profile = null;
+            _playerProfile.CurrentOnlineLevel = await LoadCrossword(model.GameId);
             if (_playerProfile.CurrentOnlineLevel == null)
             {
                 // The game shown before, if any, stays current.
-                State = previousState;
+                IsOnlineGameOpen = previousState;
                 _currentActiveGameModel = previousGame;
                 return true;
             }
@@ -570,7 +568,7 @@ namespace Crossword
 
         public void CloseGame()
         {
-            State = false;
+            IsOnlineGameOpen = false;
             _currentActiveGameModel = null;
         }
 
@@ -590,9 +588,7 @@ namespace Crossword
             GetGameStatusRequestModel request = _requestFactory.Create<GetGameStatusRequestModel>();
             request.Guid = guid;
             request.Uuid = _playerProfile.UserId;
-            ActiveGameModel gamesList = await request.GetModelRequest<ActiveGameModel>();
-
-            return gamesList;
+            return await request.GetModelRequest<ActiveGameModel>();
         }
 
         protected virtual void OnProfileUpdateEvent()

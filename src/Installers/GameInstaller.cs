@@ -26,7 +26,7 @@ namespace Installers
             {
                 Container.Bind<ICrosswordController, IInitializable, IDisposable>().To<TutorialCrosswordController>().AsSingle();
             }
-            else if (_multiplayerManager.State)
+            else if (_multiplayerManager.IsOnlineGameOpen)
             {
                 Container.Bind<ICrosswordController, IInitializable, IDisposable>().To<MultiplayerCrosswordController>().AsSingle();
             }

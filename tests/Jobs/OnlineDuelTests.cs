@@ -166,7 +166,7 @@ namespace Tests.Jobs
                 game.Server.FailingPath = failing;
                 Assert.True(SearchForTheBot(() => true));
                 Engine.RunFrames(10);
-                Assert.Equal((ProjectScenes.Menu, false, null), (game.Resolve<AppSceneManager>().GetCurrentSceneType(), game.Resolve<MultiplayerManager>().State, Current(game)));
+                Assert.Equal((ProjectScenes.Menu, false, null), (game.Resolve<AppSceneManager>().GetCurrentSceneType(), game.Resolve<MultiplayerManager>().IsOnlineGameOpen, Current(game)));
             }
             game.Server.FailingPath = null;
 
