@@ -28,9 +28,9 @@ public class HoorayPopupController: IInitializable
         analyticsManager.chapter_screen_open();
         // The world is looked up from the player's current level index, and its Id fills the
         // localized "main_screen_story_world" format.
-        var worldData = _progressModel.WorldIdBylIndex(_playerProfile.CurrentLevel).Id;
+        var worldId = _progressModel.WorldWithLevelIndex(_playerProfile.CurrentLevel).Id;
         _popup = _popupManager.GetView<HoorayPopupView>();
-        _popup.SetWorldData(string.Format(I2.Loc.LocalizationManager.GetTranslation("main_screen_story_world"), worldData));
+        _popup.SetWorldData(string.Format(I2.Loc.LocalizationManager.GetTranslation("main_screen_story_world"), worldId));
         // The view comes back while it is on top, so its handlers are removed before they are
         // added again.
         _popup.OkClickEvent -= OnCloseEvent;

@@ -16,8 +16,8 @@ public class HoorayPopupView : UIScrollSnapBanner
 
     private void Awake()
     {
-        _okButton.onClick.AddListener(okClickEvent);
-        _closeButton.onClick.AddListener(closeClickEvent);
+        _okButton.onClick.AddListener(OnOkClick);
+        _closeButton.onClick.AddListener(OnCloseClick);
     }
 
     /// <summary>
@@ -29,12 +29,12 @@ public class HoorayPopupView : UIScrollSnapBanner
         _secondDescriptionText.text = text;
     }
 
-    private void okClickEvent()
+    private void OnOkClick()
     {
         OkClickEvent?.Invoke();
     }
 
-    private void closeClickEvent()
+    private void OnCloseClick()
     {
         CloseClickEvent?.Invoke();
     }

@@ -66,7 +66,7 @@ public class NewNetworkGamePopupController : IInitializable
 
     private async System.Threading.Tasks.Task RequestGameWithBot()
     {
-        CreateOnlineGameResponseModel model = await _multiplayerManager.PlayWithBot();
+        await _multiplayerManager.PlayWithBot();
     }
 
     public void OpenPlayWithBuddiesPopup()

@@ -29,18 +29,18 @@ public class OopsPopupView : UIScrollSnapBanner
 
     private void Awake()
     {
-        _okButton.onClick.AddListener( okClickEvent );
+        _okButton.onClick.AddListener( OnOkClick );
         // The close button also raises OkClickEvent, so listeners treat either way of dismissing
         // as a confirm.
-        _closeButton.onClick.AddListener( okClickEvent );
+        _closeButton.onClick.AddListener( OnOkClick );
     }
 
-    private void okClickEvent()
+    private void OnOkClick()
     {
         OkClickEvent?.Invoke();
     }
 
-    private void closeClickEvent()
+    private void OnCloseClick()
     {
         CloseClickEvent?.Invoke();
 

@@ -74,17 +74,16 @@ public class PickerAndroid : AbstractPickerController
                 AndroidJavaObject externalImageURI = mediaClass.GetStatic<AndroidJavaObject>(url);
                 AndroidJavaObject cursor = currentActivity.Call<AndroidJavaObject>("managedQuery", externalImageURI, projection, null, null, null);
                 // moveToFirst returns false on an empty cursor, so that table adds nothing.
-                bool result_ = cursor.Call<bool>("moveToFirst");
-                while (result_)
+                bool hasRow = cursor.Call<bool>("moveToFirst");
+                while (hasRow)
                 {
                     int dataColumnIndex = cursor.Call<int>("getColumnIndex", "_data");
                     string data = cursor.Call<string>("getString", dataColumnIndex);
                     if (imgExtentions.Contains(Path.GetExtension(data).ToLower()))
                     {
-                        string ffile = "file:///" + data;
-                        result.Add(ffile);
+                        result.Add("file:///" + data);
                     }
-                    result_ = cursor.Call<bool>("moveToNext");
+                    hasRow = cursor.Call<bool>("moveToNext");
                 }
             }
         }

@@ -96,7 +96,7 @@ namespace Crossword
             OnPlayerTurnEvent(IsPlayerTurn, false);
             // UnlockWorld only ever grows here, and the popup fires only when a level in a higher
             // world is reached.
-            var worldData = _progressModel.WorldIdBylIndex(_playerProfile.CurrentLevel);
+            var worldData = _progressModel.WorldWithLevelIndex(_playerProfile.CurrentLevel);
             var nextWorldIndex = worldData.Id;
             if (nextWorldIndex > _playerProfile.UnlockWorld)
             {

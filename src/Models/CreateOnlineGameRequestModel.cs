@@ -17,8 +17,8 @@ namespace Models
         public override void ConstructBody()
         {
             // Own id and the inviter id from the deep link.
-            Uuid = ng.InviteIds.Key;
-            InviteId = ng.InviteIds.Value;
+            Uuid = _multiplayerManager.InviteIds.Key;
+            InviteId = _multiplayerManager.InviteIds.Value;
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Models
         /// The world holding the level; the first world for a level before all, the last one for a
         /// level past all.
         /// </summary>
-        public WorldModel WorldIdBylIndex(int levelIndex)
+        public WorldModel WorldWithLevelIndex(int levelIndex)
         {
             return WorldsList.FirstOrDefault(w => w.ChaptersList.Contains(ChapterWithLevelIndex(levelIndex)));
         }

@@ -28,7 +28,7 @@ namespace Models
         protected InternetManager _internetManager;
         
         [Inject]
-        protected MultiplayerManager ng;
+        protected MultiplayerManager _multiplayerManager;
 
         protected virtual string ModelApi { get; private set;}
 

@@ -28,7 +28,7 @@ namespace Models
             Uuid = _playerProfile.UserId;
             Nickname = _playerProfile.Name;
             Avatar = _playerProfile.AvatarUrl;
-            Token = ng.FirebaseToken;
+            Token = _multiplayerManager.FirebaseToken;
             Level = _playerProfile.Level;
         }
     }

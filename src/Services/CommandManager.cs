@@ -39,7 +39,7 @@ namespace Services
         /// async void: an exception from the command is not caught here, but the group's lock is
         /// released all the same.
         /// </summary>
-        private async void InvokeCommand(ICommand command, string @group)
+        private async void InvokeCommand(ICommand command, string group)
         {
             // The lock is set before the await, so the group stays busy until the command's task
             // completes.

@@ -150,7 +150,7 @@ namespace Services
             var reward = 0;
             if (_progressModel.ChapterWithLevelIndex(levelId).LevelsList.Last().LevelIndex == levelId)
                 reward += _gameParams.GameParameters.RewardPerChapter;
-            if (_progressModel.WorldIdBylIndex(levelId).ChaptersList.Last().LevelsList.Last().LevelIndex == levelId)
+            if (_progressModel.WorldWithLevelIndex(levelId).ChaptersList.Last().LevelsList.Last().LevelIndex == levelId)
                 reward += _gameParams.GameParameters.RewardPerWorld;
             return reward;
         }

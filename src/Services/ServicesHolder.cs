@@ -11,7 +11,7 @@ namespace Services
 
         public static ServicesHolder Instance { get; private set; }
 
-        public DataManager DataManagerPrt => _dataManager;
+        public DataManager DataManager => _dataManager;
 
         public void Initialize()
         {

@@ -47,12 +47,12 @@ namespace UI.Controllers
         private void UpdateView()
         {
             var currentLevel = _playerProfile.CurrentLevel;
-            var currentUserProgressModel = _progressModel.WorldIdBylIndex(currentLevel);
+            var worldModel = _progressModel.WorldWithLevelIndex(currentLevel);
             // World Ids are treated as 1-based: world Id 1 reads Worlds[0], Id 3 reads Worlds[2].
             // An Id of 0 or above the list count throws.
-            _currentProgressView.SetProgress(_worldsData.Worlds[currentUserProgressModel.Id - 1].Title,
+            _currentProgressView.SetProgress(_worldsData.Worlds[worldModel.Id - 1].Title,
                 _progressModel.ChapterWithLevelIndex(currentLevel).Id.ToString(), currentLevel,
-                _worldsData.Worlds[currentUserProgressModel.Id - 1]);
+                _worldsData.Worlds[worldModel.Id - 1]);
         }
 
         /// <summary>

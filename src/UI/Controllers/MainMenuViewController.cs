@@ -103,7 +103,7 @@ namespace UI.Controllers
             _signalBus.Fire<OpenDailyRewardPopupSignal>();
             _internetManager.CheckInternetConnection();
             int levelIndex = _playerProfile.CurrentLevel;
-            WorldModel worldModel = _progressModel.WorldIdBylIndex(levelIndex);
+            WorldModel worldModel = _progressModel.WorldWithLevelIndex(levelIndex);
             // World ids start at 1 and the Worlds list at 0, e.g. Id 1 reads Worlds[0]. An Id of 0
             // or one above the list size throws.
             _currentProgressView.SetProgress(

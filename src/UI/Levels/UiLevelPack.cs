@@ -29,7 +29,7 @@ namespace UI.Levels
         public void ScrollCellIndex(int index)
         {
             m_packIndex = index;
-            m_levelPackInfo = ServicesHolder.Instance.DataManagerPrt.GetLevelPack(m_packIndex);
+            m_levelPackInfo = ServicesHolder.Instance.DataManager.GetLevelPack(m_packIndex);
             InitLevels();
         }
 
@@ -73,7 +73,7 @@ namespace UI.Levels
 
         private void OnLevelClick(int levelIndex)
         {
-            ServicesHolder.Instance.DataManagerPrt.SelectLevel(m_packIndex, levelIndex);
+            ServicesHolder.Instance.DataManager.SelectLevel(m_packIndex, levelIndex);
         }
 
         public class Pool : MonoMemoryPool<UiLevelPack>

@@ -265,7 +265,7 @@ namespace UI.Controllers.Popups
         /// </summary>
         private async void OpenGift()
         {
-            var worldId = _progressModel.WorldIdBylIndex(_playerProfile.CurrentLevel).Id;
+            var worldId = _progressModel.WorldWithLevelIndex(_playerProfile.CurrentLevel).Id;
             var world = _worldsData.Worlds[worldId - 1];
             // Chapter 1 reward is the default for chapter ids outside 1 to 5.
             var giftType = world.Chapter1Reward;
