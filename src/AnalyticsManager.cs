@@ -21,7 +21,7 @@ public class AnalyticsManager : IInitializable
     /// Init callback has set it.
     /// </summary>
     private static bool _fbInitialized;
-    private bool isRepeatt;
+    private bool _isRepeating;
 
     /// <summary>
     /// MinValue marks "never paused", which makes the first focus report a cold start.
@@ -411,9 +411,9 @@ public class AnalyticsManager : IInitializable
             }
 
             // A focus starts the minute loop only while none is running.
-            if (!isRepeatt)
+            if (!_isRepeating)
             {
-                checkDayOneTime();
+                RepeatDayOneTimeEachMinute();
             }
         }
     }
@@ -422,11 +422,11 @@ public class AnalyticsManager : IInitializable
     /// Reports one tick per minute, for up to 11 ticks in total, stopping early once the first day
     /// is over.
     /// </summary>
-    private async void checkDayOneTime()
+    private async void RepeatDayOneTimeEachMinute()
     {
-        isRepeatt = true;
+        _isRepeating = true;
 
-        while (isRepeatt)
+        while (_isRepeating)
         {
             await Task.Delay(60000);
 
@@ -435,7 +435,7 @@ public class AnalyticsManager : IInitializable
             // After the tick that sends 10 the counter reads 11, which ends the loop.
             if (DateTime.UtcNow > _playerProfile.FirstStartDate.AddDays(1) || _playerProfile.DayOneTime > 10)
             {
-                isRepeatt = false;
+                _isRepeating = false;
             }
         }
     }

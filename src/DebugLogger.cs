@@ -3,9 +3,9 @@
 /// </summary>
 public static class DebugLogger
 {
-	public static void LogWarning(string currentPlatformNotSupported){}
+	public static void LogWarning(string message){}
 
 	public static void LogError(string message){}
 
-	public static void Log(string pickeriosInit){}
+	public static void Log(string message){}
 }

@@ -16,7 +16,6 @@ public static class FromBinderNonGenericExtension
     /// </summary>
     private static string GetPathByType<T>(string pathToPrefabs = "Prefabs/Scripts/")
     {
-        string path = pathToPrefabs + typeof(T).ToString();
-        return path;
+        return pathToPrefabs + typeof(T).ToString();
     }
 }

@@ -106,19 +106,19 @@ namespace Adapters
         /// Returns every spawned chapter view to the pool and forgets it; calling this twice does
         /// nothing more.
         /// </summary>
-        public void ClearChapters(ChapterView.Pool _poolChapter)
+        public void ClearChapters(ChapterView.Pool poolChapter)
         {
             foreach (ChapterView chapter in _chapters)
             {
-                _poolChapter.Despawn(chapter);
+                poolChapter.Despawn(chapter);
             }
             
             _chapters.Clear();
         }
 
-        public void SetWorldName(string chapterName)
+        public void SetWorldName(string worldName)
         {
-            WorldName.text = chapterName;
+            WorldName.text = worldName;
         }
 
         public void SetChapters(WorldModel model, ChapterView.Pool poolChapter, int openedLevel)
@@ -150,7 +150,7 @@ namespace Adapters
         public void SetLevelRange(int from, int to)
         {
             // With from 1 and to 20 this shows "Levels 1-20".
-            ChapterLevelsRange.text = string.Format($"Levels {from.ToString()}-{to.ToString()}");
+            ChapterLevelsRange.text = $"Levels {from}-{to}";
         }
     }
 }

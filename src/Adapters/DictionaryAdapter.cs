@@ -87,43 +87,43 @@ namespace Adapters
 
         protected override void UpdateViewsHolder(DictionaryWordViewHolder newOrRecycled)
         {
-            string model = _Params.Data[newOrRecycled.ItemIndex];
+            string word = _Params.Data[newOrRecycled.ItemIndex];
 
             // The last row has no separator beneath it.
-            newOrRecycled.Separator.gameObject.SetActive(!(newOrRecycled.ItemIndex == _Params.Data.Count - 1));
+            newOrRecycled.Separator.gameObject.SetActive(newOrRecycled.ItemIndex != _Params.Data.Count - 1);
 
             if (_definitionWindowType == DefinitionWindowTypes.GameDictionary)
             {
                 // In the game dictionary every shown word must be a key of the words dictionary,
                 // or this lookup throws.
-                WordInfo wordInfo = _wordsDictionary[model];
+                WordInfo wordInfo = _wordsDictionary[word];
                 // Bonus words get sprite 0 from the TextMeshPro sprite asset in front of the
                 // capitalised word.
-                newOrRecycled.WordTextLabel.text = wordInfo.IsBonus ? $"<sprite=0>{model.FirstCharToUpper()}" : $"{string.Empty}{model.FirstCharToUpper()}";
+                newOrRecycled.WordTextLabel.text = wordInfo.IsBonus ? $"<sprite=0>{word.FirstCharToUpper()}" : word.FirstCharToUpper();
             }
             else
             {
-                newOrRecycled.WordTextLabel.text = model.FirstCharToUpper();
+                newOrRecycled.WordTextLabel.text = word.FirstCharToUpper();
             }
 
             newOrRecycled.Toggle.group = _toggleGroup;
-            newOrRecycled.Toggle.onValueChanged.AddListener(b =>
+            newOrRecycled.Toggle.onValueChanged.AddListener(isOn =>
             {
                 // The group switching the old row off calls this too; only the row switched on
                 // reports its word.
-                if (!b)
+                if (!isOn)
                 {
                     return;
                 }
 
                 // Drawn last among its siblings so the selected row sits on top of its neighbours.
                 newOrRecycled.Toggle.transform.SetAsLastSibling();
-                OnSelectWordEvent(model);
+                OnSelectWordEvent(word);
             });
 
             // Restores the selection when a row scrolls back into view, since recycling cleared
             // it.
-            if (model == _selectedWord)
+            if (word == _selectedWord)
             {
                 newOrRecycled.Toggle.isOn  = true;
                 newOrRecycled.Toggle.transform.SetAsLastSibling();

@@ -59,10 +59,10 @@ namespace Adapters
             _Params.Data.Clear();
             string currentGameId = _multiplayerManager.GetCurrentOnlineGame()?.GameId;
             // Keeps only games where it is the player's turn, leaving out the game now open.
-            var otherPlayersMoveGames = _multiplayerManager.ActiveGames.FindAll(p => p.IsPlayerTurn && p.GameId != currentGameId);
+            var playerTurnGames = _multiplayerManager.ActiveGames.FindAll(p => p.IsPlayerTurn && p.GameId != currentGameId);
             // Every kept game is already the player's turn, so in effect only the newest-first
             // timestamp order applies.
-            var yourMoveGames = otherPlayersMoveGames.OrderBy(p => !p.IsPlayerTurn)
+            var yourMoveGames = playerTurnGames.OrderBy(p => !p.IsPlayerTurn)
                                                           .ThenByDescending(p=>p.Timestamp).ToList();
            
             yourMoveGames.ForEach(p =>

@@ -72,7 +72,7 @@ namespace Crossword
             PrefabManager.Instance.RecycleAll(PrefabType.TextureLines);
             Transform prevTr = null;
             if (transforms == null) return;
-            foreach (var transform in transforms)
+            foreach (var point in transforms)
             {
                 // Draws one dotted line per consecutive pair of points, so n points give n-1
                 // lines.
@@ -80,10 +80,10 @@ namespace Crossword
                 {
                     var line = PrefabManager.Instance.Spawn<DotLine>(PrefabType.TextureLines);
                     line.transform.SetParent(_linesContent, false);
-                    line.SetPositions(prevTr, transform, _canvas.scaleFactor);
+                    line.SetPositions(prevTr, point, _canvas.scaleFactor);
                 }
 
-                prevTr = transform;
+                prevTr = point;
             }
         }
     }

@@ -48,13 +48,13 @@ namespace Firebase
         /// Filled by the dynamic link and message handlers, which Firebase raises outside this
         /// class's control. Each received item is enqueued once, with no de-duplication.
         /// </summary>
-        private Queue<String> _deepLinksList = new Queue<String>();
+        private Queue<String> _deepLinks = new Queue<String>();
         private Queue<ActiveGameModel> _pendingGames = new Queue<ActiveGameModel>();
         public Queue<string> DeepLinks
         {
             get
             {
-                return _deepLinksList;
+                return _deepLinks;
             }
         }
 
@@ -399,7 +399,7 @@ namespace Firebase
 
             if (dic.ContainsKey("InviteId"))
             {
-                _deepLinksList.Enqueue(dic["InviteId"]);
+                _deepLinks.Enqueue(dic["InviteId"]);
             }
         }
 

@@ -48,9 +48,9 @@ namespace Models
         /// <summary>
         /// Returns -1 when the level is not in the list.
         /// </summary>
-        public int GetIndexInList(int levelLevelIndex)
+        public int GetIndexInList(int levelId)
         {
-            return CompletedLevels.FindIndex(p => p.LevelId == levelLevelIndex);
+            return CompletedLevels.FindIndex(p => p.LevelId == levelId);
         }
 
         /// <summary>

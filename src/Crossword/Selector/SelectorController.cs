@@ -139,13 +139,13 @@ namespace Crossword.Selector
                     m_currentLetterButton.SelectingState = SelectingState.None;
                     m_currentLetterButton = m_lastLetterButton;
 
-                    var tmp = m_selectedButtons.Pop();
+                    var newCurrent = m_selectedButtons.Pop();
                     if (m_selectedButtons.Count > 0)
                         m_lastLetterButton = m_selectedButtons.Peek();
                     else
                         m_lastLetterButton = null;
 
-                    m_selectedButtons.Push(tmp);
+                    m_selectedButtons.Push(newCurrent);
 
                     _lineController.SetPoints(m_selectedButtons,
                         m_selectedButtons.Count != m_dataManager.SelectedLevel.LettersPalette.Length);
@@ -213,19 +213,19 @@ namespace Crossword.Selector
                 letterButton.transform.SetParent(_gameUiView.transform);
             }
 
-            var listInts = Enumerable.Range(0, _letters.Count).ToArray();
+            var order = Enumerable.Range(0, _letters.Count).ToArray();
 
-            rng.Shuffle(listInts);
+            rng.Shuffle(order);
 
             var sq = DOTween.Sequence();
             for (var i = 0; i < _letters.Count; i++)
             {
                 var letterButton = _letters[i];
-                var letterPos = letterButton.transform;
-                var currentPos = letterPos.position;
-                // Button listInts[i] moves to where button i was. For example, with listInts =
+                var letterTransform = letterButton.transform;
+                var currentPos = letterTransform.position;
+                // Button order[i] moves to where button i was. For example, with order =
                 // [2,0,1], button 2 moves to slot 0.
-                var tweener = _letters[listInts[i]].transform.DOMove(currentPos, 1);
+                var tweener = _letters[order[i]].transform.DOMove(currentPos, 1);
                 sq.Join(tweener);
             }
 
@@ -235,12 +235,12 @@ namespace Crossword.Selector
                 {
                     // The parenting order sets each button's sibling order, which decides its slot
                     // in the radial layout.
-                    _letters[listInts[i]].transform.SetParent(m_buttonsContainer);
+                    _letters[order[i]].transform.SetParent(m_buttonsContainer);
                 }
 
                 // Keeps _letters in the new visual order so that later shuffles and
                 // GetLettersForWord match the screen.
-                _letters = _letters.OrderBySequence(listInts).ToList();
+                _letters = _letters.OrderBySequence(order).ToList();
 
                 _isShuffling = false;
             });
@@ -271,9 +271,9 @@ namespace Crossword.Selector
                 button.SelectingState = SelectingState.None;
             }
 
-            string sword = new string(word);
-            Debug.Log("Select " + sword);
-            m_crosswordController.TrySelectWord(sword);
+            string selectedWord = new string(word);
+            Debug.Log("Select " + selectedWord);
+            m_crosswordController.TrySelectWord(selectedWord);
         }
 
         public List<Transform> LettersTransform => _letters.Select(p => p.transform).ToList();

@@ -20,15 +20,15 @@ namespace UI.View
         [SerializeField] private Transform _content = null;
         [SerializeField] private Image _bgImage = default;
 
-        public void SetWorldName(string chapterName)
+        public void SetWorldName(string worldName)
         {
-            _worldName.text = chapterName;
+            _worldName.text = worldName;
         }
 
         public void SetLevelRange(int from, int to)
         {
             // Example: from 1, to 20 shows "Levels 1-20".
-            _chapterLevelsRange.text = $"Levels {from.ToString()}-{to.ToString()}";
+            _chapterLevelsRange.text = $"Levels {from}-{to}";
         }
 
         public void SetImage(Sprite image)
