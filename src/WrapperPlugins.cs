@@ -57,8 +57,8 @@ public class WrapperPlugins : MonoBehaviour {
 
 	private static void Init()
 	{
-		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 	}
 
 	/// <summary>
@@ -191,8 +191,8 @@ public class WrapperPlugins : MonoBehaviour {
 		if (instagramObject == null) {
 			instagramObject = new AndroidJavaClass("io.briralix.Instagram");
 		}
-		var imagePath = "file://" + filePath;
-		instagramObject.CallStatic("ShareVideo", imagePath);
+		var videoPath = "file://" + filePath;
+		instagramObject.CallStatic("ShareVideo", videoPath);
 	}
 
 	/// <summary>

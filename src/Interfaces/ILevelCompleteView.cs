@@ -18,6 +18,6 @@ namespace Interfaces
         void ShowPopup(bool state);
         void DisableRematch();
         void Close();
-        void OpenGift(ChapterReward reward, string s);
+        void OpenGift(ChapterReward reward, string amountText);
     }
 }

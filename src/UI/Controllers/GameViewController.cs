@@ -318,10 +318,7 @@ namespace UI.Controllers
             Debug.Log("Game scene destroy");
         }
 
-        /// <summary>
-        /// The main menu controller returns 1 for its scene.
-        /// </summary>
-        public int GetSceneId => 2;
+        public int GetSceneId => (int) Enums.ProjectScenes.Game;
 
         public void Dispose()
         {

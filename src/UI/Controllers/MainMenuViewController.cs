@@ -34,7 +34,7 @@ namespace UI.Controllers
         [Inject] private AnalyticsManager analyticsManager;
         [Inject] private PopupManager _popupManager;
         
-        public int GetSceneId => 1;
+        public int GetSceneId => (int) Enums.ProjectScenes.Menu;
         
         public void Initialize()
         {

@@ -1,4 +1,5 @@
 using System;
+using CALNELIA.Prefab.Manager;
 using UI.Managers;
 using UI.View;
 using UnityEngine;
@@ -30,7 +31,7 @@ namespace UI.Controllers
         /// <summary>
         /// Scene identifier reported to the base scene controller interface.
         /// </summary>
-        public int GetSceneId => 4;
+        public int GetSceneId => (int) Enums.ProjectScenes.Profile;
         public void Initialize()
         {
             _profileSceneView.BackButtonTapEvent += ProfileSceneViewOnBackButtonTapEvent;
@@ -179,7 +180,7 @@ namespace UI.Controllers
         /// </summary>
         public void OnSceneDestroy()
         {
-            global::CALNELIA.Prefab.Manager.PrefabManager.Instance.RecycleAll();
+            PrefabManager.Instance.RecycleAll();
             
             // Not awaited, so the server update may still be running after this method returns.
             UpdateServerProfile();

@@ -93,19 +93,19 @@ namespace UI.Controllers
             _currentWord = null;
         }
 
-        private void TutorialManagerOnNewTutorialWordCondition(string obj)
+        private void TutorialManagerOnNewTutorialWordCondition(string word)
         {
             analyticsManager.tutorial_step_complete(step++);
-            _currentWord = obj;
+            _currentWord = word;
             _gameUiView.TutorialFingerAnimator.ShowAnimator(false);
             _gameUiView.TutorialFingerAnimator.ShowLines(null);
             // The word is upper-cased and wrapped in a color tag, then placed into the localized
             // "tutorial_text" format.
-            _gameUiView.ShowTutorialTooltip(true, string.Format(I2.Loc.LocalizationManager.GetTranslation("tutorial_text"), $"<color=#ff5394> {obj.ToUpper()}</color>"), () =>
+            _gameUiView.ShowTutorialTooltip(true, string.Format(I2.Loc.LocalizationManager.GetTranslation("tutorial_text"), $"<color=#ff5394> {word.ToUpper()}</color>"), () =>
             {
                 _gameUiView.TutorialFingerAnimator.ShowAnimator(true);
-                _gameUiView.TutorialFingerAnimator.Animate(_selectorController.GetLettersForWord(obj));
-                // Lines use _currentWord, which equals obj unless another word condition arrives
+                _gameUiView.TutorialFingerAnimator.Animate(_selectorController.GetLettersForWord(word));
+                // Lines use _currentWord, which equals word unless another word condition arrives
                 // before the tooltip callback runs.
                 _gameUiView.TutorialFingerAnimator.ShowLines(_selectorController.GetLettersForWord(_currentWord));
             });

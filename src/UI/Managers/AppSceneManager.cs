@@ -77,8 +77,8 @@ namespace UI.Managers
             Debug.LogError("Destroy scene task");
             if (_scenesControllers.Count > 0)
             {
-                var scene = _scenesControllers.Pop();
-                scene.OnSceneDestroy();
+                var controller = _scenesControllers.Pop();
+                controller.OnSceneDestroy();
                 // When the last controller was popped, Menu is loaded before the unload so a scene
                 // is still loaded afterwards.
                 if (_scenesControllers.Count == 0)
@@ -87,12 +87,12 @@ namespace UI.Managers
                 }
 
                 AsyncOperation operation =
-                    await SceneManager.UnloadSceneAsync(SceneManager.GetSceneByBuildIndex(scene.GetSceneId));
+                    await SceneManager.UnloadSceneAsync(SceneManager.GetSceneByBuildIndex(controller.GetSceneId));
                 await new WaitUntil(() => operation.isDone);
                 if (_scenesControllers.Count > 0)
                 {
-                    scene = _scenesControllers.Peek();
-                    scene.OnSceneOpen();
+                    controller = _scenesControllers.Peek();
+                    controller.OnSceneOpen();
                 }
             }
         }

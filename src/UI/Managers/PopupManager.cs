@@ -96,7 +96,7 @@ namespace UI.Managers
         /// <summary>
         /// Pops the top window without the banner step that Close has.
         /// </summary>
-        public void Close1()
+        public void CloseTop()
         {
             if (Windows.Count > 0)
             {
@@ -184,9 +184,9 @@ namespace UI.Managers
         public BasePopupView OpenWindow(string resourceNameWindow)
         {
             // The name is relative to Popups/ inside a Resources folder.
-            BasePopupView cachedWindow = _popupFactory.Create(RESOURCE_FOLDER + resourceNameWindow);
-            cachedWindow.transform.SetParent(transform, false);
-            return Push(cachedWindow);
+            BasePopupView window = _popupFactory.Create(RESOURCE_FOLDER + resourceNameWindow);
+            window.transform.SetParent(transform, false);
+            return Push(window);
         }
 
 

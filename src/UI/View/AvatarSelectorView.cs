@@ -70,9 +70,9 @@ namespace UI.View
             avatar.transform.SetParent(_content, false);
         }
 
-        protected virtual void OnAvatarSelectedEvent(string obj)
+        protected virtual void OnAvatarSelectedEvent(string avatarId)
         {
-            AvatarSelectedEvent(obj);
+            AvatarSelectedEvent(avatarId);
         }
 
         public void OnPointerClick(PointerEventData eventData)

@@ -17,10 +17,10 @@ namespace UI.View
 		/// With stock, shows the count; at zero or below, shows a sprite then the coin price and
 		/// the coin color.
 		/// </summary>
-		public void UpdateBoosterCount(int boosterCount, int price, GameParameters _params)
+		public void UpdateBoosterCount(int boosterCount, int price, GameParameters parameters)
 		{
 			_text.text = boosterCount > 0 ? boosterCount.ToString() : $"<sprite=0>{price}";
-			_panelImage.color = boosterCount > 0 ? _params.BoosterWithCountColor : _params.BoosterWithCoinsColor;
+			_panelImage.color = boosterCount > 0 ? parameters.BoosterWithCountColor : parameters.BoosterWithCoinsColor;
 		}
 
 		/// <summary>

@@ -52,12 +52,12 @@ namespace UI.View
 
 			// Cell size per axis: free length minus gaps, divided by cells. Width 500, 5 columns,
 			// spacing 10 gives (500-40)/5 = 92.
-			var horizontalSpacking = (width - (sizeX - 1) * m_letterContainer.ColumnSpacing) / sizeX;
-			var verticalSpacking = (height - (sizeY - 1) * m_letterContainer.RowSpacing) / sizeY;
+			var cellWidth = (width - (sizeX - 1) * m_letterContainer.ColumnSpacing) / sizeX;
+			var cellHeight = (height - (sizeY - 1) * m_letterContainer.RowSpacing) / sizeY;
 
 			// Smaller axis wins so cells stay square and fit both ways, then capped at the
 			// maximum.
-			_cellSize = Mathf.Min(horizontalSpacking, verticalSpacking);
+			_cellSize = Mathf.Min(cellWidth, cellHeight);
 			_cellSize = Mathf.Min(_cellSize, _maximumCellSize);
 
 			m_letterContainer.MinimumRowHeight = _cellSize;

@@ -41,7 +41,7 @@ namespace UI.Controllers.Popups
             // Each opening adds a ClosePressed handler that removes itself on close. An opening
             // not followed by a close leaves its handler attached.
             m_definitionsPopupView = m_popupManager.GetView<DefinitionsPopupView>();
-            m_definitionsPopupView.ClosePressed += BonusPopupViewOnOnClosePressed;
+            m_definitionsPopupView.ClosePressed += DefinitionsPopupViewOnClosePressed;
             m_definitionsPopupView.SetDefinitionWindowType(Enums.DefinitionWindowTypes.GameDictionary);
             m_definitionsPopupView.ShowForWords(_crosswordController.GetOpenedWords(), true,
                 _crosswordController.GetWordsInfoDictionary());
@@ -65,17 +65,17 @@ namespace UI.Controllers.Popups
         {
             _analyticsManager.dictionary_open(ScreenId.game_screen);
             m_definitionsPopupView = m_popupManager.GetView<DefinitionsPopupView>();
-            m_definitionsPopupView.ClosePressed += BonusPopupViewOnOnClosePressed;
+            m_definitionsPopupView.ClosePressed += DefinitionsPopupViewOnClosePressed;
             m_definitionsPopupView.SetDefinitionWindowType(Enums.DefinitionWindowTypes.GameDictionary);
             m_definitionsPopupView.ShowForWords(_crosswordController.GetOpenedBonusWords(), true,
                 _crosswordController.GetWordsInfoDictionary());
         }
 
-        private void BonusPopupViewOnOnClosePressed()
+        private void DefinitionsPopupViewOnClosePressed()
         {
             // The handler is removed from the view stored by the latest opening, before that view
             // is closed.
-            m_definitionsPopupView.ClosePressed -= BonusPopupViewOnOnClosePressed;
+            m_definitionsPopupView.ClosePressed -= DefinitionsPopupViewOnClosePressed;
             m_definitionsPopupView.Close();
         }
     }

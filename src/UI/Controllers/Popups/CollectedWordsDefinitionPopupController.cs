@@ -29,30 +29,30 @@ namespace UI.Controllers.Popups
         public void Initialize()
         {
             // Paired with the removal in Dispose so the handler does not outlive this controller.
-            _profileSceneView.DictionaryButtonTapEvent += GameUiViewOnBonusWordsPressed;
+            _profileSceneView.DictionaryButtonTapEvent += ProfileSceneViewOnDictionaryButtonTapEvent;
         }
 
         public void Dispose()
         {
-            _profileSceneView.DictionaryButtonTapEvent -= GameUiViewOnBonusWordsPressed;
+            _profileSceneView.DictionaryButtonTapEvent -= ProfileSceneViewOnDictionaryButtonTapEvent;
         }
 
-        private void GameUiViewOnBonusWordsPressed()
+        private void ProfileSceneViewOnDictionaryButtonTapEvent()
         {
             // Kept in a field so the close handler detaches from the same view instance it was
             // attached to.
             m_definitionsPopupView = m_popupManager.GetView<View.Popups.DefinitionsPopupView>();
-            m_definitionsPopupView.ClosePressed += BonusPopupViewOnOnClosePressed;
+            m_definitionsPopupView.ClosePressed += DefinitionsPopupViewOnClosePressed;
             m_definitionsPopupView.SetDefinitionWindowType(Enums.DefinitionWindowTypes.GlobalDictionary);
             m_definitionsPopupView.ShowForWords(m_playerProfile.CollectedWords, true, null);
             Debug.LogError("subscribe");
         }
 
-        private void BonusPopupViewOnOnClosePressed()
+        private void DefinitionsPopupViewOnClosePressed()
         {
             Debug.LogError("unsubscribe");
             // Detaching on close keeps the next tap from adding a second close handler.
-            m_definitionsPopupView.ClosePressed -= BonusPopupViewOnOnClosePressed;
+            m_definitionsPopupView.ClosePressed -= DefinitionsPopupViewOnClosePressed;
             m_definitionsPopupView.Close();
         }
 

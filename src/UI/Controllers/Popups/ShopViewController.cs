@@ -46,7 +46,7 @@ namespace UI.Controllers.Popups
             _storeManager.StoreItemBought += StoreItemBought;
             _storeManager.StoreItemPurchaseFailedResponse += StoreItemPurchaseFailedResponse;
             _storeManager.ItemsRestorField += RestorePurchaseFailedResponse;
-            _signalBus.Subscribe<ShowShopPopupSignal>(ShopShopPopup);
+            _signalBus.Subscribe<ShowShopPopupSignal>(ShowShopPopup);
             _signalBus.Subscribe<LoadRewardSignal>(LoadReward);
             _signalBus.Subscribe<YesInternetConnectionSignal>(LoadReward);
         }
@@ -81,7 +81,7 @@ namespace UI.Controllers.Popups
             }
         }
 
-        public void ShopShopPopup(ShowShopPopupSignal signal)
+        public void ShowShopPopup(ShowShopPopupSignal signal)
         {
             _sceneId = signal.sceneId;
             analyticsManager.shop_open(_sceneId);
@@ -238,7 +238,7 @@ namespace UI.Controllers.Popups
 
         public void LateDispose()
         {
-            _signalBus.Unsubscribe<ShowShopPopupSignal>(ShopShopPopup);
+            _signalBus.Unsubscribe<ShowShopPopupSignal>(ShowShopPopup);
         }
 
         /// <summary>

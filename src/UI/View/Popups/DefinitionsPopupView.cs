@@ -140,28 +140,28 @@ using Zenject;
         /// entry from B give 1 and 2 (noun), A's line, then 3 (verb) and B's line. An empty list
         /// returns an empty string.
         /// </summary>
-        private string GetDefinitionString(List<DefinitionModel> definitionModel)
+        private string GetDefinitionString(List<DefinitionModel> definitions)
         {
             var outString = string.Empty;
 
-            var dir = new Dictionary<string, Dictionary<string,List<string>>>();
-            foreach (var model in definitionModel)
+            var bySource = new Dictionary<string, Dictionary<string,List<string>>>();
+            foreach (var model in definitions)
             {
-                if (!dir.ContainsKey(model.Src))
+                if (!bySource.ContainsKey(model.Src))
                 {
-                    dir.Add(model.Src,new Dictionary<string, List<string>>());
+                    bySource.Add(model.Src,new Dictionary<string, List<string>>());
                 }
 
-                if (!dir[model.Src].ContainsKey(model.Pos.Name))
+                if (!bySource[model.Src].ContainsKey(model.Pos.Name))
                 {
-                    dir[model.Src].Add(model.Pos.Name,new List<string>());
+                    bySource[model.Src].Add(model.Pos.Name,new List<string>());
                 }
                         
-                dir[model.Src][model.Pos.Name].Add(model.Txt);
+                bySource[model.Src][model.Pos.Name].Add(model.Txt);
             }
 
             int idx = 1;
-            foreach (var i in dir)
+            foreach (var source in bySource)
             {
                 // Each source after the first starts on a new line under the previous one's line.
                 if (idx > 1)
@@ -169,14 +169,14 @@ using Zenject;
                     outString += "\n\r";
                 }
 
-                foreach (var j in i.Value)
+                foreach (var partOfSpeech in source.Value)
                 {
-                    foreach (var m in j.Value)
+                    foreach (var text in partOfSpeech.Value)
                     {
-                        outString += $"{idx++}. ({j.Key}) {m}\n\r";
+                        outString += $"{idx++}. ({partOfSpeech.Key}) {text}\n\r";
                     }
                 }
-                outString += $"<size=70%><color=#CCC>Powered by</color></size> {i.Key}";
+                outString += $"<size=70%><color=#CCC>Powered by</color></size> {source.Key}";
             }
 
             return outString;

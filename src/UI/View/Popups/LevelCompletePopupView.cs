@@ -35,9 +35,9 @@ namespace UI.View.Popups
         {
         }
 
-        public void OpenGift(ChapterReward reward, string s)
+        public void OpenGift(ChapterReward reward, string amountText)
         {
-            _giftAmountText.text = s;
+            _giftAmountText.text = amountText;
             _hint1Gift.SetActive(reward == ChapterReward.Hint_1);
             _hint2Gift.SetActive(reward == ChapterReward.Hint_2);
             _hint3Gift.SetActive(reward == ChapterReward.Hint_3);

@@ -37,7 +37,7 @@ namespace UI.View.Popups
         /// <summary>
         /// Duels give no chapter gift.
         /// </summary>
-        public void OpenGift(ChapterReward reward, string s)
+        public void OpenGift(ChapterReward reward, string amountText)
         {
         }
 
