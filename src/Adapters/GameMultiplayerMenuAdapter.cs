@@ -144,8 +144,8 @@ namespace Adapters
                 {
                     if (_internetManager.CheckInternetConnection())
                     {
-                        // When IsOnlineGameOpen is set the game opens in place; otherwise the scene is torn
-                        // down first and the game is loaded by command.
+                        // When IsOnlineGameOpen is set the game opens in place; otherwise the
+                        // scene is torn down first and the game is loaded by command.
                         if (_multiplayerManager.IsOnlineGameOpen)
                         {
                             _popupManager.FadeIn(async () =>

@@ -411,7 +411,7 @@ namespace Crossword
         /// </summary>
         public async Task<bool> LoadOnlineGameCommand(ActiveGameModel model)
         {
-            bool previousState = IsOnlineGameOpen;
+            bool wasOnlineGameOpen = IsOnlineGameOpen;
             ActiveGameModel previousGame = _currentActiveGameModel;
             IsOnlineGameOpen = true;
             // The game is set as current before the level loads, so its id is already known while
@@ -421,7 +421,7 @@ namespace Crossword
             if (_playerProfile.CurrentOnlineLevel == null)
             {
                 // The game shown before, if any, stays current.
-                IsOnlineGameOpen = previousState;
+                IsOnlineGameOpen = wasOnlineGameOpen;
                 _currentActiveGameModel = previousGame;
                 return true;
             }
